@@ -43,6 +43,8 @@ public class CandidateSelectViewController : MonoSingleton<CandidateSelectViewCo
         myScroller.cellViewVisibilityChanged = CellViewVisibilityChanged;
         myScroller.scrollerSnapped = ScrollerSnapped;
         myScroller.scrollerScrolled = ScrollerScrolled;
+        myScroller.scrollerTweeningChanged = ScrollerTweeningChanged;
+        SecretFriendCellView.PointerDown += OnPointerDown;
         myScroller.Delegate = this;
         
         selectButton.onClick.RemoveAllListeners();

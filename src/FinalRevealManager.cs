@@ -210,7 +210,7 @@ public class FinalRevealManager : MonoSingleton<FinalRevealManager> {
 	private void DisplayLoadingDots(UnityAction OnComplete){
 		loadingDotsParent.SetActive(true);
 
-		LoadingDots sLoadingDots = loadingDotsParent.GetComponent<LoadingDots> ();
+		SlidingDots sLoadingDots = loadingDotsParent.GetComponent<SlidingDots> ();
 
 		sLoadingDots.StartDotsStrobeAnimation (dotDelay, 2, delayToAnimateStamp, OnComplete);
 	}

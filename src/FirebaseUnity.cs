@@ -2,7 +2,6 @@ using UnityEngine;
 
 using Firebase;
 using Firebase.Messaging;
-using Firebase.Extensions;
 using System.Collections.Generic;
 using Facebook.Unity;
 

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The fields are static readonly rather than const, so other assemblies read the current value at
-/// run time instead of copying it in at compile time.
+/// run time instead of copying it in at compile time. MatchCategories and MatchEventTypes are const,
+/// because switch cases need constants.
 /// </summary>
 public static class GFConstants {
 	/// <summary>
@@ -109,10 +110,15 @@ public static class GFConstants {
 		/// Identifier form, distinct from the display text in MatchStateLabels, for example
 		/// "yourTurn" versus "Your Turn".
 		/// </summary>
-		public static readonly string invitedMatchType = "invited";
-		public static readonly string yourTurnMatchType = "yourTurn";
-		public static readonly string theirTurnMatchType = "theirTurn";
-		public static readonly string endedMatchType = "ended";
+		public const string invitedMatchType = "invited";
+		public const string yourTurnMatchType = "yourTurn";
+		public const string theirTurnMatchType = "theirTurn";
+		public const string endedMatchType = "ended";
+	}
+
+	public static class MatchEventTypes {
+		public const string chat = "chat";
+		public const string guess = "guess";
 	}
 
 	public static class MatchStateLabels {

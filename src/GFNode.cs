@@ -6,8 +6,7 @@ using System;
  * 
  * A helper script to parse our data from JSON
  */
-[Serializable]
-public class GFNode 
+namespace GFNode
 {
 	#region Config
 

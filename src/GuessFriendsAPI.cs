@@ -6,7 +6,6 @@ using Facebook.Unity;
 using Facebook.MiniJSON;
 using GFNode;
 using UnityEngine;
-using UnityEngine.Networking;
 
 /// <summary>
 /// Singleton that wraps every call to the game's web service. All requests share one static header
@@ -247,7 +246,7 @@ public class GuessFriendsAPI : MonoSingleton<GuessFriendsAPI>
 		headers.Remove("X-HTTP-Method-Override");
 	}
 
-	public void UpdateTilePositionAPICall(long matchId, string jsonRequest, UnityAction<string> onCallbackComplete)
+	public void UpdateTilePositionAPICall(long matchId, string jsonRequest, UnityAction<string> onCallbackComplete = null)
 	{
 		// This call shows no loading screen, although WaitForRequest still stops the spinner
 		// animation when it finishes.
