@@ -1,0 +1,182 @@
+// Part of the engine stand-in (no UnityEngine counterpart): the frame loop and the registry of
+// live GameObjects. Tick(deltaTime) runs one frame: posted actions, Start, Update, Invoke,
+// coroutines, LateUpdate, end-of-frame coroutines, then the destroys that are due. Post hands
+// work from other threads to the next Tick. Reset empties the scene between tests.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public static class EngineLoop
+    {
+        static readonly List<GameObject> objects = new List<GameObject>();
+        static readonly ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
+        static readonly List<(Object obj, double due)> destroyQueue = new List<(Object, double)>();
+        static readonly List<Invocation> invokes = new List<Invocation>();
+
+        sealed class Invocation
+        {
+            public MonoBehaviour owner;
+            public string method;
+            public double due;
+            public float repeatRate;
+        }
+
+        // Every live GameObject (active or not), in creation order.
+        public static IEnumerable<GameObject> AllObjects
+        {
+            get { lock (objects) return objects.ToArray(); }
+        }
+
+        // Thread-safe: the action runs on the main loop at the start of the next Tick.
+        public static void Post(Action action)
+        {
+            if (action != null) posted.Enqueue(action);
+        }
+
+        // Prints an exception from game code as the engine does, and carries on.
+        // The stack is the game's: the reflection frames of the message call are left out.
+        public static void ReportException(Exception e)
+        {
+            var lines = e.ToString().Split('\n')
+                .Select(l => l.TrimEnd('\r'))
+                .Where(l => !l.Contains(" System.Reflection.") && !l.Contains(" InvokeStub_"));
+            Console.Error.WriteLine("Exception: " + string.Join(Environment.NewLine, lines));
+        }
+
+        public static void Tick(float deltaTime)
+        {
+            Time.Advance(deltaTime);
+            RunPosted();
+
+            MonoBehaviour[] scripts = LiveScripts();
+            foreach (MonoBehaviour mb in scripts)
+            {
+                if (mb.started || !Runs(mb)) continue;
+                mb.started = true;
+                if (Lifecycle.Send(mb, "Start") is System.Collections.IEnumerator routine && Runs(mb))
+                    mb.StartCoroutine(routine);
+            }
+            foreach (MonoBehaviour mb in scripts)
+                if (mb.started && Runs(mb)) Lifecycle.Send(mb, "Update");
+
+            RunInvokes();
+            CoroutineRunner.StepAll();
+
+            foreach (MonoBehaviour mb in LiveScripts())
+                if (mb.started && Runs(mb)) Lifecycle.Send(mb, "LateUpdate");
+
+            CoroutineRunner.StepEndOfFrame();
+            RunDestroys();
+        }
+
+        // Destroys every object (OnDisable/OnDestroy run) and drops all pending work; time restarts.
+        public static void Reset()
+        {
+            foreach (GameObject go in AllObjects)
+                if (!go.destroyed && go.transform.parentTransform == null) Lifecycle.DestroyNow(go);
+            foreach (GameObject go in AllObjects) Lifecycle.DestroyNow(go);
+            lock (objects) objects.Clear();
+            while (posted.TryDequeue(out _)) { }
+            destroyQueue.Clear();
+            invokes.Clear();
+            CoroutineRunner.Clear();
+            Time.Reset();
+        }
+
+        // ---- Registry ----
+
+        internal static void Register(GameObject go)
+        {
+            lock (objects) objects.Add(go);
+        }
+
+        internal static void Unregister(GameObject go)
+        {
+            lock (objects) objects.Remove(go);
+        }
+
+        static MonoBehaviour[] LiveScripts()
+        {
+            var list = new List<MonoBehaviour>();
+            foreach (GameObject go in AllObjects)
+            {
+                if (!go.activeInHierarchy) continue;
+                foreach (Component c in go.components)
+                    if (c is MonoBehaviour mb) list.Add(mb);
+            }
+            return list.ToArray();
+        }
+
+        static bool Runs(MonoBehaviour mb) { return !mb.destroyed && mb.enableCalled; }
+
+        static void RunPosted()
+        {
+            int count = posted.Count;
+            for (int i = 0; i < count && posted.TryDequeue(out Action action); i++)
+            {
+                try
+                {
+                    action();
+                }
+                catch (Exception e)
+                {
+                    ReportException(e);
+                }
+            }
+        }
+
+        // ---- Destroy ----
+
+        internal static void ScheduleDestroy(Object obj, float delay)
+        {
+            destroyQueue.Add((obj, Time.timeNow + Math.Max(0f, delay)));
+        }
+
+        internal static void DestroyNow(Object obj) { Lifecycle.DestroyNow(obj); }
+
+        static void RunDestroys()
+        {
+            var due = destroyQueue.Where(d => d.due <= Time.timeNow + 1e-6).ToList();
+            destroyQueue.RemoveAll(d => d.due <= Time.timeNow + 1e-6);
+            foreach (var d in due) Lifecycle.DestroyNow(d.obj);
+        }
+
+        // ---- Invoke ----
+
+        internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeatRate)
+        {
+            if (Lifecycle.FindMethod(owner.GetType(), method) == null)
+            {
+                Console.Error.WriteLine("Trying to Invoke method: " + owner.GetType().Name + "." + method + " couldn't be called.");
+                return;
+            }
+            invokes.Add(new Invocation { owner = owner, method = method, due = Time.timeNow + Math.Max(0f, delay), repeatRate = repeatRate });
+        }
+
+        internal static void CancelInvoke(MonoBehaviour owner, string method)
+        {
+            invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
+        }
+
+        internal static bool IsInvoking(MonoBehaviour owner, string method)
+        {
+            return invokes.Any(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
+        }
+
+        static void RunInvokes()
+        {
+            foreach (Invocation inv in invokes.ToArray())
+            {
+                if (!invokes.Contains(inv) || inv.due > Time.timeNow + 1e-6) continue;
+                if (inv.owner.destroyed) { invokes.Remove(inv); continue; }
+                if (inv.repeatRate > 0f) inv.due += inv.repeatRate;
+                else invokes.Remove(inv);
+                Lifecycle.Send(inv.owner, inv.method);
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for UnityEngine.Screen: a phone-sized portrait screen, 1080 x 1920.
+namespace UnityEngine
+{
+    public static class Screen
+    {
+        public static int width { get { return 1080; } }
+        public static int height { get { return 1920; } }
+    }
+}

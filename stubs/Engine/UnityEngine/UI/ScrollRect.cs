@@ -1,0 +1,105 @@
+// Stand-in for UnityEngine.UI.ScrollRect: the content's anchoredPosition is the scroll position.
+// Vertical: y = 0 shows the top (normalized 1); scrolling down raises y. Horizontal: x = 0 shows
+// the left edge (normalized 0); scrolling right lowers x. No dragging or inertia is simulated:
+// as in the engine, onValueChanged is raised in LateUpdate whenever the content has moved.
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public class ScrollRect : MonoBehaviour
+    {
+        public enum MovementType { Unrestricted, Elastic, Clamped }
+
+        [Serializable]
+        public class ScrollRectEvent : UnityEvent<Vector2> { }
+
+        public RectTransform content;
+        public RectTransform viewport;
+        public bool horizontal = true;
+        public bool vertical = true;
+        public MovementType movementType = MovementType.Elastic;
+        public float elasticity = 0.1f;
+        public bool inertia = true;
+        public float decelerationRate = 0.135f;
+        public float scrollSensitivity = 1f;
+        public Scrollbar horizontalScrollbar;
+        public Scrollbar verticalScrollbar;
+        public ScrollRectEvent onValueChanged = new ScrollRectEvent();
+
+        public Vector2 velocity { get; set; }
+
+        RectTransform seenContent;
+        Vector2 seenPosition;
+
+        public void StopMovement() { velocity = Vector2.zero; }
+
+        public Vector2 normalizedPosition
+        {
+            get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); }
+            set { horizontalNormalizedPosition = value.x; verticalNormalizedPosition = value.y; }
+        }
+
+        public float horizontalNormalizedPosition
+        {
+            get
+            {
+                if (content == null) return 0f;
+                float hidden = HiddenSize().x;
+                float x = content.anchoredPosition.x;
+                if (hidden <= 0f) return x < 0f ? 1f : 0f;
+                return -x / hidden;
+            }
+            set
+            {
+                if (content == null) return;
+                Vector2 p = content.anchoredPosition;
+                p.x = -value * Mathf.Max(HiddenSize().x, 0f);
+                content.anchoredPosition = p;
+            }
+        }
+
+        public float verticalNormalizedPosition
+        {
+            get
+            {
+                if (content == null) return 1f;
+                float hidden = HiddenSize().y;
+                float y = content.anchoredPosition.y;
+                if (hidden <= 0f) return y > 0f ? 0f : 1f;
+                return 1f - y / hidden;
+            }
+            set
+            {
+                if (content == null) return;
+                Vector2 p = content.anchoredPosition;
+                p.y = (1f - value) * Mathf.Max(HiddenSize().y, 0f);
+                content.anchoredPosition = p;
+            }
+        }
+
+        // How much of the content does not fit in the view.
+        Vector2 HiddenSize()
+        {
+            RectTransform view = viewport != null ? viewport : transform as RectTransform;
+            Vector2 viewSize = view != null ? view.rect.size : Vector2.zero;
+            return content.rect.size - viewSize;
+        }
+
+        protected virtual void LateUpdate()
+        {
+            if (content == null) return;
+            Vector2 now = content.anchoredPosition;
+            bool moved = seenContent == content && now != seenPosition;
+            MarkSeen();
+            if (moved) onValueChanged.Invoke(normalizedPosition);
+        }
+
+        // Remembers the current position, so LateUpdate does not report it again.
+        internal void MarkSeen()
+        {
+            seenContent = content;
+            seenPosition = content != null ? content.anchoredPosition : Vector2.zero;
+        }
+    }
+}
