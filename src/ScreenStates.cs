@@ -1,0 +1,11 @@
+/// <summary>
+/// The screen ScreenStateMachine shows now.
+/// </summary>
+public enum ScreenStates
+{
+    GameMenu = 0,
+    Gameboard,
+    CandidateSelect,
+    GameResults,
+    Settings
+}
