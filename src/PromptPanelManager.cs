@@ -55,12 +55,12 @@ public class PromptPanelManager : MonoSingleton<PromptPanelManager>
 			buttonTexts = new string[] { defaultYesText, no != null ? defaultNoText : string.Empty };
 		}
 
+		promptPanel.SetActive(true);
+		promptPanel.transform.SetAsLastSibling();
+
 		InitButton(firstButton, GetLabel(buttonTexts, 0), yes);
 		InitButton(secondButton, GetLabel(buttonTexts, 1), no);
 		InitButton(thirdButton, GetLabel(buttonTexts, 2), null);
-
-		promptPanel.SetActive(true);
-		promptPanel.transform.SetAsLastSibling();
 	}
 
 	public void ClosePanel()
