@@ -650,7 +650,7 @@ public class MatchStateMachine : MonoSingleton<MatchStateMachine>
         {
             UnityAction opponentResignedSuccess = () =>
             {
-                ChangeState(Ended.Instance);
+                ChangeState(EndedMatchInitialState(Match));
             };
 
             RefreshMatch(Match.id, opponentResignedSuccess);
