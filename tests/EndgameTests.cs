@@ -3,11 +3,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Threading;
-using Firebase.Messaging;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -22,7 +18,7 @@ public class EndgameTests
 		var bo = new Opponent(play.Friend);
 		long matchId = MatchOnPlayersTurn(play, bo);
 		play.SignIn();
-		OpenMatch(play);
+		play.OpenMatch();
 		play.Tap("guessTabButton");
 		play.Tap("sendGuessButton");
 		play.See("Select a friend first!");
@@ -52,11 +48,11 @@ public class EndgameTests
 	{
 		using var play = new Play();
 		var bo = new Opponent(play.Friend);
-		long matchId = ending == "reject" ? (long)new Opponent(play.Me).Invite(play.Friend)["id"] : StartedMatch(play, bo);
+		long matchId = ending == "reject" ? (long)new Opponent(play.Me).Invite(play.Friend)["id"] : play.StartedMatch(bo);
 		play.SignIn();
-		if (ending == "reject") TapRow(play); else OpenMatch(play);
+		if (ending == "reject") play.TapRow(); else play.OpenMatch();
 		play.See("centerText: Bo");
-		if (ending == "guess") Guess(bo, matchId, 3);
+		if (ending == "guess") bo.Guess(matchId, 3);
 		else bo.Send("POST", "/match/" + matchId + "/resign");
 		play.See(seen);
 		Assert.Equal(ending == "guess", play.Screen.Contains("guessedLabel: They Guessed"));
@@ -71,7 +67,7 @@ public class EndgameTests
 	{
 		using var play = new Play();
 		var bo = new Opponent(play.Friend);
-		long matchId = option == "reject" ? (long)bo.Invite(play.Me)["id"] : StartedMatch(play, bo);
+		long matchId = option == "reject" ? (long)bo.Invite(play.Me)["id"] : play.StartedMatch(bo);
 		if (option == "delete") bo.Send("POST", "/match/" + matchId + "/resign");
 		play.SignIn();
 		play.See("[Match Cell] Bo/friendName");
@@ -94,33 +90,19 @@ public class EndgameTests
 	{
 		using var play = new Play();
 		var bo = new Opponent(play.Friend);
-		long matchId = type == "invite" ? 0 : type == "silent" ? (long)bo.Invite(play.Me)["id"] : StartedMatch(play, bo);
+		long matchId = type == "invite" ? 0 : type == "silent" ? (long)bo.Invite(play.Me)["id"] : play.StartedMatch(bo);
 		play.SignIn();
 		var me = new Opponent(play.Me);
 		play.Until(() => ((string)me.Send("PATCH", "/user", new JObject())["pushToken"]).Length > 0, "the push token on the server");
 		if (type == "invite") bo.Invite(play.Me);
 		else if (type == "silent") bo.Choose(matchId, 0);
 		else if (type == "question") bo.Ask(matchId, "Is it a girl?");
-		else if (type == "guess") Guess(bo, matchId, 3);
+		else if (type == "guess") bo.Guess(matchId, 3);
 		else bo.Send("POST", "/match/" + matchId + "/resign");
 		play.See("messageText: " + message);
 		play.See("[Match Cell] Bo/matchInfo");
 		play.Answer(button);
 		play.See(then);
-	}
-
-	[Fact]
-	public void PushesOfUnknownTypeAreLoggedAndThoseWithoutAMatchDropped()
-	{
-		using var printed = new Printed();
-		using var play = new Play();
-		play.SignIn();
-		Push(("match", "12"), ("type", "party"), ("alert", "Party!"));
-		Push(("type", "invite"), ("alert", "Bo invited you to play!"));
-		play.Wait(1);
-		Assert.Contains("unknown notification type= party", printed.Text);
-		Assert.Contains("match value was empty or invalid", printed.Text);
-		Assert.DoesNotContain("Bo invited you to play!", play.Screen);
 	}
 
 	[Fact]
@@ -158,9 +140,9 @@ public class EndgameTests
 	public void TutorialCoversTheFirstMatchOnce()
 	{
 		using var play = new Play();
-		StartedMatch(play, new Opponent(play.Friend));
+		play.StartedMatch(new Opponent(play.Friend));
 		play.SignIn();
-		TapRow(play);
+		play.TapRow();
 		play.See("infoText: A game about your friends!");
 		Assert.DoesNotContain("centerText: Bo", play.Screen);
 		play.Scroll("tutorialOverlay/myScroller", 3 * Screen.width);
@@ -170,7 +152,7 @@ public class EndgameTests
 		play.See("centerText: Bo");
 		play.Start();
 		play.SignIn();
-		TapRow(play);
+		play.TapRow();
 		play.Until(() => SceneInput.Find("Tile 0") != null, "the board laid out");
 		Assert.Null(SceneInput.Find("tutorialOverlay"));
 	}
@@ -182,9 +164,9 @@ public class EndgameTests
 	{
 		using var printed = new Printed();
 		using var play = new Play("UNITY_PLATFORM=" + platform);
-		StartedMatch(play, new Opponent(play.Friend));
+		play.StartedMatch(new Opponent(play.Friend));
 		play.SignIn();
-		OpenMatch(play);
+		play.OpenMatch();
 		play.See("topBar/centerText: Bo");
 		play.Until(() => Picture("profilePic") != null, "the opponent's picture");
 		play.Tap("shareButton");
@@ -202,12 +184,12 @@ public class EndgameTests
 		var bo = new Opponent(play.Friend);
 		long matchId = MatchOnPlayersTurn(play, bo);
 		play.SignIn();
-		OpenMatch(play);
+		play.OpenMatch();
 		play.Tap("askQuestionTabButton");
 		play.Type("keyboard", "Is it a girl?");
 		play.Answer("Ask This Question!");
 		play.Until(() => printed.Text.Contains("interstitial_ad_failed"), "the interstitial given up");
-		Guess(bo, matchId, 3);
+		bo.Guess(matchId, 3);
 		play.Until(() => printed.Text.Contains("banner_ad_failed"), "the results banner given up");
 		Assert.Contains("[Analytics] Event: question_asked (question=Is it a girl?)", printed.Text);
 		foreach (string ad in new[] { "Interstitial", "Banner" })
@@ -217,22 +199,20 @@ public class EndgameTests
 	}
 
 	[Fact]
-	public void PicturesAreReadFromDiskDownloadedWhenStaleAndSwept()
+	public void PicturesAreDownloadedKeptOnDiskAndReadFromThereNextTime()
 	{
 		using var play = new Play();
-		StartedMatch(play, new Opponent(play.Friend));
-		string row = CachedPicture("graph.facebook.com_" + play.Friend + "_picture_type=large", DateTime.UtcNow);
-		string profile = CachedPicture("graph.facebook.com_" + play.Me + "_picture", DateTime.UtcNow.AddYears(-2));
+		play.StartedMatch(new Opponent(play.Friend));
+		play.SignIn();
+		string kept = Path.Combine(Application.persistentDataPath, "graph.facebook.com_" + play.Friend + "_picture_type=large");
+		play.Until(() => Picture("[Match Cell] Bo/profilePic") != null && File.Exists(kept) && new FileInfo(kept).Length > 0, "the row picture kept on disk");
+		Assert.Equal(1, Picture("[Match Cell] Bo/profilePic").texture.width);
+		// A 3-pixel-wide picture in its place, as far as the engine reads a PNG (the server's are 1 wide).
+		File.WriteAllBytes(kept, new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52, 0, 0, 0, 3, 0, 0, 0, 3 });
+		play.Start();
 		play.SignIn();
 		play.Until(() => Picture("[Match Cell] Bo/profilePic") != null, "the row picture");
 		Assert.Equal(3, Picture("[Match Cell] Bo/profilePic").texture.width);
-		play.Tap("settingsButton");
-		play.Until(() => Picture("userProfilePic") != null && File.Exists(profile) && new FileInfo(profile).Length > 24, "the profile picture downloaded");
-		Assert.Equal(1, Picture("userProfilePic").texture.width);
-		for (int i = 0; i < 60; i++) Filler(i);
-		play.Start();
-		play.Until(() => Directory.GetFiles(Application.persistentDataPath, "filler *").Length == 10, "the oldest files swept");
-		Assert.True(File.Exists(row) && File.Exists(profile));
 	}
 
 	[Fact]
@@ -245,78 +225,29 @@ public class EndgameTests
 		Assert.Contains("OpenURL: http://www.gamesite.example/how-to-play.html", printed.Text);
 	}
 
-	[Theory]
-	[InlineData(400, "That request didn't make it through. Please try again.")]
-	[InlineData(401, "You may be logged in on another device. Please sign back in.")]
-	[InlineData(403, "An invalid move has been detected. Please refresh the match.")]
-	[InlineData(404, "We couldn't find what you were looking for. Please try again")]
-	[InlineData(500, "The server may be feeling under the weather. Please try again later.")]
-	[InlineData(503, "The server is likely having an issue. How embarassing. Please try again later.")]
-	public void ServerErrorsShowTheirMessages(int status, string message)
+	[Fact]
+	public void AnExpiredSessionPromptsAndSignsOut()
 	{
-		using var failing = new FailingServer(status);
-		using var play = new Play("GAME_SERVER_URL=" + failing.Url);
-		play.See("messageText: " + message);
+		using var server = new StatusServer(401);
+		using var play = new Play();
+		play.See("messageText: " + GFConstants.GFAPIErrorMessages.error401);
 		play.Answer("Ok");
-		Assert.Equal(status == 401, !Facebook.Unity.FB.IsLoggedIn);
+		Assert.False(Facebook.Unity.FB.IsLoggedIn);
 	}
 
 	#region Helpers
-
-	/// <summary>
-	/// Bo invites the player and both choose: the first and second candidate.
-	/// </summary>
-	static long StartedMatch(Play play, Opponent bo)
-	{
-		long matchId = (long)bo.Invite(play.Me)["id"];
-		bo.Choose(matchId, 0);
-		new Opponent(play.Me).Choose(matchId, 1, "challengerCandidate");
-		return matchId;
-	}
 
 	/// <summary>
 	/// A started match where Bo asked and the player answered: the player may ask or guess.
 	/// </summary>
 	static long MatchOnPlayersTurn(Play play, Opponent bo)
 	{
-		long matchId = StartedMatch(play, bo);
+		long matchId = play.StartedMatch(bo);
 		new Opponent(play.Me).Reply(matchId, (long)bo.Ask(matchId, "Is it a boy?")["id"], "no");
 		return matchId;
 	}
 
-	static void TapRow(Play play)
-	{
-		play.See("[Match Cell] Bo/matchInfo");
-		play.Call("[Match Cell] Bo", "OnClick");
-	}
-
-	static void OpenMatch(Play play)
-	{
-		TapRow(play);
-		play.See("[button] gotItButton");
-		play.Tap("gotItButton");
-	}
-
-	static string Candidate(Opponent bo, long matchId, int index) =>
-		(string)bo.Send("GET", "/match/" + matchId + "/candidates")["data"][index]["name"];
-
-	static void Guess(Opponent bo, long matchId, int index)
-	{
-		long id = (long)bo.Send("GET", "/match/" + matchId + "/candidates")["data"][index]["id"];
-		bo.Send("POST", "/match/" + matchId + "/event", new JObject { ["type"] = "guess", ["guess"] = id });
-	}
-
-	/// <summary>
-	/// A Firebase message with the given data, raised as the service raises it.
-	/// </summary>
-	static void Push(params (string key, string value)[] data)
-	{
-		const BindingFlags any = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
-		var notification = Activator.CreateInstance(typeof(FirebaseNotification), any, null, new object[] { "", "" }, null);
-		var message = Activator.CreateInstance(typeof(FirebaseMessage), any, null,
-			new[] { data.ToDictionary(d => d.key, d => d.value), notification }, null);
-		typeof(FirebaseMessaging).GetMethod("RaiseMessageReceived", any).Invoke(null, new[] { message });
-	}
+	static string Candidate(Opponent bo, long matchId, int index) => (string)bo.Candidates(matchId)[index]["name"];
 
 	/// <summary>
 	/// Forgets the language chosen, as a new process of the app would.
@@ -331,77 +262,11 @@ public class EndgameTests
 	/// </summary>
 	static T Any<T>(string name) where T : Component => EngineLoop.AllObjects.First(o => o != null && o.name == name).GetComponent<T>();
 
-	/// <summary>
-	/// A 3-pixel-wide picture in the cache, as far as the engine reads a PNG (the server's are 1 wide).
-	/// </summary>
-	static string CachedPicture(string name, DateTime written)
-	{
-		string path = Path.Combine(Application.persistentDataPath, name);
-		File.WriteAllBytes(path, new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52, 0, 0, 0, 3, 0, 0, 0, 3 });
-		File.SetLastWriteTimeUtc(path, written);
-		return path;
-	}
-
-	/// <summary>
-	/// One megabyte that takes no disk space, written a month before now, the older the higher i.
-	/// </summary>
-	static void Filler(int i)
-	{
-		string path = Path.Combine(Application.persistentDataPath, "filler " + i);
-		using (var file = File.Create(path)) file.SetLength(1 << 20);
-		File.SetLastWriteTimeUtc(path, DateTime.UtcNow.AddDays(-30).AddMinutes(-i));
-	}
-
-	/// <summary>
-	/// What the game prints to standard output (log lines, analytics, URLs) while it lives.
-	/// </summary>
-	sealed class Printed : IDisposable
-	{
-		readonly TextWriter original = Console.Out;
-		readonly StringWriter copy = new StringWriter();
-
-		public Printed() => Console.SetOut(TextWriter.Synchronized(copy));
-
-		public string Text => copy.ToString();
-
-		public void Dispose() => Console.SetOut(original);
-	}
-
 	sealed class Undo : IDisposable
 	{
 		readonly Action action;
 		public Undo(Action action) => this.action = action;
 		public void Dispose() => action();
-	}
-
-	/// <summary>
-	/// A server that answers every request with one status, for the player's requests to fail.
-	/// </summary>
-	sealed class FailingServer : IDisposable
-	{
-		readonly HttpListener listener = new HttpListener();
-		public readonly string Url;
-
-		public FailingServer(int status)
-		{
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			listener.Prefixes.Add(Url + "/");
-			listener.Start();
-			new Thread(() =>
-			{
-				try { while (true) { HttpListenerContext context = listener.GetContext(); context.Response.StatusCode = status; context.Response.Close(); } }
-				catch (Exception) { } // closed
-			}) { IsBackground = true }.Start();
-		}
-
-		public void Dispose()
-		{
-			Environment.SetEnvironmentVariable("GAME_SERVER_URL", Play.Server.Url);
-			listener.Close();
-		}
 	}
 
 	#endregion

@@ -1,6 +1,4 @@
 // One short test a job of the game, each run through the host's scene as a player plays it.
-using Newtonsoft.Json.Linq;
-using UnityEngine;
 using Xunit;
 
 public class JobTests
@@ -11,6 +9,19 @@ public class JobTests
 		using var play = new Play();
 		play.SignIn();
 		Assert.Contains("No matches yet", play.Screen);
+	}
+
+	[Fact]
+	public void PullingTheEmptyMatchListDownFetchesItAgain()
+	{
+		using var play = new Play();
+		play.SignIn();
+		Assert.Contains("noGamesMessage", play.Screen);
+		new Opponent(play.Me).Invite(play.OtherFriend);
+		play.Scroll("MatchViewController/myScroller", -500);
+		play.See("[Match Cell] /matchInfo: " + GFConstants.MatchCallToAction.invited);
+		Assert.Contains("[Header] invited/headerText: Invited", play.Screen);
+		Assert.DoesNotContain("noGamesMessage", play.Screen);
 	}
 
 	[Fact]

@@ -54,9 +54,10 @@ public class MatchPlayTests
 	{
 		using var play = new Play();
 		var bo = new Opponent(play.Friend);
-		long matchId = StartedMatch(play, bo);
+		long matchId = play.StartedMatch(bo);
 		new Opponent(play.Me).Reply(matchId, (long)bo.Ask(matchId, "Is yours tall?")["id"], "no");
-		OpenMatchWithBo(play);
+		play.SignIn();
+		play.OpenMatch();
 		play.Until(() => Tile(19) != null, "twenty tiles");
 		Assert.Equal(20, Tile(0).transform.parent.childCount);
 		Assert.Equal(4, Enumerable.Range(0, 20).Select(i => ((RectTransform)Tile(i).transform).anchoredPosition.x).Distinct().Count());
@@ -77,8 +78,9 @@ public class MatchPlayTests
 	{
 		using var play = new Play();
 		var bo = new Opponent(play.Friend);
-		long matchId = StartedMatch(play, bo);
-		OpenMatchWithBo(play);
+		long matchId = play.StartedMatch(bo);
+		play.SignIn();
+		play.OpenMatch();
 		play.See("[button] askQuestionTabButton");
 		play.Tap("askQuestionTabButton");
 		play.Type("inputField", "Does she wear glasses?");
@@ -99,8 +101,9 @@ public class MatchPlayTests
 	{
 		using var play = new Play();
 		var bo = new Opponent(play.Friend);
-		long matchId = StartedMatch(play, bo);
-		OpenMatchWithBo(play);
+		long matchId = play.StartedMatch(bo);
+		play.SignIn();
+		play.OpenMatch();
 		bo.Ask(matchId, "Is yours tall?");
 		play.See("AnswerThemModalManager/modal/dialogText: Is yours tall?");
 		Assert.Contains("candidateText: " + (string)bo.Match(matchId)["challengerCandidate"]["name"], play.Screen);
@@ -116,9 +119,10 @@ public class MatchPlayTests
 	{
 		using var play = new Play();
 		var bo = new Opponent(play.Friend);
-		long matchId = StartedMatch(play, bo);
+		long matchId = play.StartedMatch(bo);
 		long questionId = (long)new Opponent(play.Me).Ask(matchId, "Does she wear glasses?")["id"];
-		OpenMatchWithBo(play);
+		play.SignIn();
+		play.OpenMatch();
 		bo.Reply(matchId, questionId, "yes");
 		bo.Ask(matchId, "Is yours tall?");
 		play.See("TheirReplyModalManager/modal/answerText: YES");
@@ -137,21 +141,22 @@ public class MatchPlayTests
 	{
 		using var play = new Play();
 		var bo = new Opponent(play.Friend);
-		long matchId = StartedMatch(play, bo);
+		long matchId = play.StartedMatch(bo);
 		var cy = new Opponent(play.OtherFriend);
 		long otherId = (long)cy.Invite(play.Me)["id"];
-		OpenMatchWithBo(play);
+		play.SignIn();
+		play.OpenMatch();
 		play.Tap("chatButton");
 		play.Type("chatInput", "Hello Bo");
 		play.Tap("chatSendButton");
 		play.See("[User Event Cell] /eventText: Hello Bo");
 		Assert.Equal("Hello Bo", (string)bo.Send("GET", "/match/" + matchId + "/event")["data"][0]["chat"]);
-		Chat(bo, matchId, "Hi Ann");
+		bo.Chat(matchId, "Hi Ann");
 		play.See("[Opp Event Cell] /eventText: Hi Ann");
 		play.See("chatBadgeText: 1");
 		play.Tap("chatButton");
 		Assert.DoesNotContain("chatBadgeText", play.Screen);
-		Chat(cy, otherId, "Are you there?");
+		cy.Chat(otherId, "Are you there?");
 		play.Answer("Reply!");
 		play.See("centerText: Cy");
 		Assert.Equal(otherId, MatchStateMachine.Instance.Match.id);
@@ -163,12 +168,13 @@ public class MatchPlayTests
 		using var play = new Play();
 		var bo = new Opponent(play.Friend);
 		var me = new Opponent(play.Me);
-		long matchId = StartedMatch(play, bo);
+		long matchId = play.StartedMatch(bo);
 		bo.Reply(matchId, (long)me.Ask(matchId, "Does she wear glasses?")["id"], "yes");
 		me.Reply(matchId, (long)bo.Ask(matchId, "Is yours tall?")["id"], "no");
-		Chat(bo, matchId, "Good one");
-		Chat(me, matchId, "Thanks");
-		OpenMatchWithBo(play);
+		bo.Chat(matchId, "Good one");
+		me.Chat(matchId, "Thanks");
+		play.SignIn();
+		play.OpenMatch();
 		play.Tap("chatButton");
 		play.See("[User Event Cell] /eventText: Thanks");
 		string[] rows = play.Screen.Split('\n').Where(line => line.Contains("Event Cell] /")).ToArray();
@@ -180,34 +186,8 @@ public class MatchPlayTests
 			&& Play.Find<Image>("[User Event Cell] /profilePic").sprite != Play.Find<UserChatCellView>("[User Event Cell] ").defaultSprite, "the senders' pictures");
 	}
 
-	/// <summary>
-	/// Bo invites the player; Bo picks the first candidate and the player the second.
-	/// </summary>
-	static long StartedMatch(Play play, Opponent bo)
-	{
-		long matchId = (long)bo.Invite(play.Me)["id"];
-		bo.Choose(matchId, 0);
-		new Opponent(play.Me).Choose(matchId, 1, "challengerCandidate");
-		return matchId;
-	}
-
-	/// <summary>
-	/// Signs in and opens the match with Bo, past the tutorial of the first match opened.
-	/// </summary>
-	static void OpenMatchWithBo(Play play)
-	{
-		play.SignIn();
-		play.See("[Match Cell] Bo/friendName: Bo");
-		play.Call("[Match Cell] Bo", "OnClick");
-		play.See("[button] gotItButton");
-		play.Tap("gotItButton");
-	}
-
 	static object BoardPart(string field) =>
 		typeof(GameboardViewController).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameboardViewController.Instance);
 
 	static ToggleTile Tile(int index) => SceneInput.Find("Tile " + index)?.GetComponent<ToggleTile>();
-
-	static void Chat(Opponent sender, long matchId, string text) =>
-		sender.Send("POST", "/match/" + matchId + "/event", new JObject { ["type"] = "chat", ["chat"] = text });
 }

@@ -1,13 +1,17 @@
 // Test helpers: the host's scene against one in-process server stand-in, driven by the taps, calls
 // and typing a player makes, with a fixed frame delta; and a second player acting over HTTP.
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -136,7 +140,97 @@ public sealed class Play : IDisposable
 
 	public static T Find<T>(string name) where T : Component => SceneInput.Find(name).GetComponent<T>();
 
+	/// <summary>
+	/// Taps the match list's row of the opponent, once it shows.
+	/// </summary>
+	public void TapRow(string opponent = "Bo")
+	{
+		See("[Match Cell] " + opponent + "/matchInfo");
+		Call("[Match Cell] " + opponent, "OnClick");
+	}
+
+	/// <summary>
+	/// Opens the match with the opponent, past the tutorial of the first match opened.
+	/// </summary>
+	public void OpenMatch()
+	{
+		TapRow();
+		See("[button] gotItButton");
+		Tap("gotItButton");
+	}
+
+	/// <summary>
+	/// Bo invites the player and both choose: Bo the first candidate, the player the second.
+	/// </summary>
+	public long StartedMatch(Opponent bo)
+	{
+		long matchId = (long)bo.Invite(Me)["id"];
+		bo.Choose(matchId, 0);
+		new Opponent(Me).Choose(matchId, 1, "challengerCandidate");
+		return matchId;
+	}
+
 	#endregion
+}
+
+/// <summary>
+/// What the game prints to standard output (log lines, analytics, URLs) while it lives.
+/// </summary>
+public sealed class Printed : IDisposable
+{
+	readonly TextWriter original = Console.Out;
+	readonly StringWriter copy = new StringWriter();
+
+	public Printed() => Console.SetOut(TextWriter.Synchronized(copy));
+
+	public string Text => copy.ToString();
+
+	public void Dispose() => Console.SetOut(original);
+}
+
+/// <summary>
+/// Stands in for the game's remote hosts while it lives: a request whose last path part is a
+/// status of 400 or more gets that status, any other the fallback status. Keeps "path body" of each.
+/// </summary>
+public sealed class StatusServer : IDisposable
+{
+	readonly HttpListener listener = new HttpListener();
+	readonly string previousUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+	readonly int fallback;
+	public readonly ConcurrentQueue<string> Requests = new ConcurrentQueue<string>();
+
+	public StatusServer(int fallback = 200)
+	{
+		this.fallback = fallback;
+		var probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+		listener.Start();
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port);
+		Task.Run(Serve);
+	}
+
+	void Serve()
+	{
+		while (true)
+		{
+			HttpListenerContext context;
+			try { context = listener.GetContext(); }
+			catch (Exception) { return; }
+			Requests.Enqueue(context.Request.Url.AbsolutePath + " " + new StreamReader(context.Request.InputStream).ReadToEnd());
+			int.TryParse(context.Request.Url.Segments[^1], out int status);
+			context.Response.StatusCode = status >= 400 ? status : fallback;
+			context.Response.Close();
+		}
+	}
+
+	public void Dispose()
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", previousUrl);
+		listener.Close();
+	}
 }
 
 /// <summary>
@@ -180,7 +274,7 @@ public sealed class Opponent
 	/// </summary>
 	public long Choose(long matchId, int index, string side = "creatorCandidate")
 	{
-		long id = (long)Send("GET", "/match/" + matchId + "/candidates")["data"][index]["id"];
+		long id = (long)Candidates(matchId)[index]["id"];
 		Send("PATCH", "/match/" + matchId, new JObject { [side] = id });
 		return id;
 	}
@@ -190,4 +284,15 @@ public sealed class Opponent
 
 	public JObject Reply(long matchId, long eventId, string answer) =>
 		Send("PATCH", "/match/" + matchId + "/event/" + eventId, new JObject { ["type"] = "answer", ["answer"] = answer });
+
+	public JObject Chat(long matchId, string text) =>
+		Send("POST", "/match/" + matchId + "/event", new JObject { ["type"] = "chat", ["chat"] = text });
+
+	/// <summary>
+	/// Guesses the candidate at the index as the other side's secret friend.
+	/// </summary>
+	public JObject Guess(long matchId, int index) =>
+		Send("POST", "/match/" + matchId + "/event", new JObject { ["type"] = "guess", ["guess"] = Candidates(matchId)[index]["id"] });
+
+	public JArray Candidates(long matchId) => (JArray)Send("GET", "/match/" + matchId + "/candidates")["data"];
 }

@@ -1,14 +1,10 @@
 // The rules, branches and error paths the jobs rest on, run through the game's own code.
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Threading.Tasks;
 using EnhancedUI.EnhancedScroller;
 using Facebook.Unity;
 using Firebase.Messaging;
@@ -119,7 +115,6 @@ public class RuleTests
 			[400] = GFConstants.GFAPIErrorMessages.error400, [403] = GFConstants.GFAPIErrorMessages.error403,
 			[404] = GFConstants.GFAPIErrorMessages.error404, [500] = GFConstants.GFAPIErrorMessages.error500,
 			[503] = GFConstants.GFAPIErrorMessages.error503, [418] = GFConstants.GFAPIErrorMessages.errorUnknown,
-			[401] = GFConstants.GFAPIErrorMessages.error401,
 		};
 		bool answered = false;
 		foreach (var (status, message) in messages)
@@ -127,7 +122,7 @@ public class RuleTests
 			GuessFriendsAPI.Instance.FetchAMatchAPICall(status, _ => answered = true);
 			play.See(message);
 			play.Answer("Ok");
-			Assert.Equal(status != 401, FB.IsLoggedIn);
+			Assert.True(FB.IsLoggedIn);
 		}
 		Assert.False(answered);
 	}
@@ -136,7 +131,7 @@ public class RuleTests
 	public void PushMessagesAreParsedAndDispatchedByType()
 	{
 		using var play = new Play();
-		using var log = new LogWatch();
+		using var printed = new Printed();
 		var heard = new List<string>();
 		FirebaseNotificationHandler.OpponentSentInvite += (id, text) => heard.Add("invite " + id + " " + text);
 		FirebaseNotificationHandler.OpponentChoseCandidate += (id, text) => heard.Add("chose " + id);
@@ -151,7 +146,7 @@ public class RuleTests
 		firebase.OnMessageReceived(null, Push("type", "question"));
 		firebase.OnMessageReceived(null, Push("match", "seven", "type", "question"));
 		Assert.Equal(new[] { "invite 5 Join me", "chose 6", "question 6", "chat 6", "guess 6", "resign 6" }, heard);
-		Assert.Contains(log.Errors, line => line.Contains("unknown notification type= dance"));
+		Assert.Contains("unknown notification type= dance", printed.Text);
 	}
 
 	[Fact]
@@ -237,9 +232,9 @@ public class RuleTests
 			using (FileStream stream = File.Create(file)) stream.SetLength(i == 0 ? oldestFileSize : 10);
 			File.SetLastWriteTimeUtc(file, DateTime.UtcNow.AddMinutes(i - 100));
 		}
-		using var log = new LogWatch();
+		using var printed = new Printed();
 		_ = WWWImageCache.Instance;
-		for (var clock = Stopwatch.StartNew(); !log.Lines.Any(line => line.Contains("Cached Files Deleted=")) && clock.Elapsed.TotalSeconds < 15;)
+		for (var clock = Stopwatch.StartNew(); !printed.Text.Contains("Cached Files Deleted=") && clock.Elapsed.TotalSeconds < 15;)
 			EngineLoop.Tick(1f / 30f);
 		string[] left = Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(name => name).ToArray();
 		Assert.Equal(filesLeft, left.Length);
@@ -325,67 +320,6 @@ public class RuleTests
 		const BindingFlags inside = BindingFlags.NonPublic | BindingFlags.Instance;
 		object message = Activator.CreateInstance(typeof(FirebaseMessage), inside, null, new object[] { data, null }, null);
 		return (MessageReceivedEventArgs)Activator.CreateInstance(typeof(MessageReceivedEventArgs), inside, null, new[] { message }, null);
-	}
-
-	/// <summary>
-	/// Collects the log lines written while it lives.
-	/// </summary>
-	sealed class LogWatch : IDisposable
-	{
-		public readonly ConcurrentQueue<string> Lines = new ConcurrentQueue<string>(), Errors = new ConcurrentQueue<string>();
-
-		public LogWatch() => Application.logMessageReceived += Collect;
-
-		void Collect(string line, string stack, LogType type)
-		{
-			Lines.Enqueue(line);
-			if (type == LogType.Error) Errors.Enqueue(line);
-		}
-
-		public void Dispose() => Application.logMessageReceived -= Collect;
-	}
-
-	/// <summary>
-	/// Stands in for the game's remote hosts while it lives: a request whose last path part is a
-	/// status of 400 or more gets that status, any other an empty 200. Keeps "path body" of each.
-	/// </summary>
-	sealed class StatusServer : IDisposable
-	{
-		readonly HttpListener listener = new HttpListener();
-		readonly string previousUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
-		public readonly ConcurrentQueue<string> Requests = new ConcurrentQueue<string>();
-
-		public StatusServer()
-		{
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-			listener.Start();
-			Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port);
-			Task.Run(Serve);
-		}
-
-		void Serve()
-		{
-			while (true)
-			{
-				HttpListenerContext context;
-				try { context = listener.GetContext(); }
-				catch (Exception) { return; }
-				Requests.Enqueue(context.Request.Url.AbsolutePath + " " + new StreamReader(context.Request.InputStream).ReadToEnd());
-				int.TryParse(context.Request.Url.Segments[^1], out int status);
-				context.Response.StatusCode = status >= 400 ? status : 200;
-				context.Response.Close();
-			}
-		}
-
-		public void Dispose()
-		{
-			Environment.SetEnvironmentVariable("GAME_SERVER_URL", previousUrl);
-			listener.Close();
-		}
 	}
 
 	#endregion
