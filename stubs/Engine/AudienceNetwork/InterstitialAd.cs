@@ -3,17 +3,12 @@
 // the impression, raises InterstitialAdWillLogImpression, and the ad closes itself
 // (interstitialAdDidClose) 3 s of game time later.
 using System;
-using UnityEngine;
 
 namespace AudienceNetwork
 {
-    public sealed class InterstitialAd : IDisposable
+    public sealed class InterstitialAd : Ad
     {
         private const float secondsShown = 3f;
-
-        private GameObject owner;
-        private bool loaded;
-        private bool disposed;
 
         public Action InterstitialAdDidLoad;
         public Action<string> InterstitialAdDidFailWithError;
@@ -21,69 +16,28 @@ namespace AudienceNetwork
         public Action InterstitialAdDidClick;
         public Action interstitialAdDidClose;
 
-        public InterstitialAd(string placementId)
+        public InterstitialAd(string placementId) : base(placementId)
         {
-            PlacementId = placementId;
         }
 
-        public string PlacementId { get; private set; }
-
-        /// <summary>The object whose life the ad's answers are tied to.</summary>
-        public void Register(GameObject gameObject)
-        {
-            owner = gameObject;
-        }
-
-        public void LoadAd()
-        {
-            AdCallbacks.Later(owner, 0f, () =>
-            {
-                if (disposed)
-                {
-                    return;
-                }
-                if (AdCallbacks.NoFill())
-                {
-                    if (InterstitialAdDidFailWithError != null)
-                    {
-                        InterstitialAdDidFailWithError("No fill");
-                    }
-                    return;
-                }
-                loaded = true;
-                if (InterstitialAdDidLoad != null)
-                {
-                    InterstitialAdDidLoad();
-                }
-            });
-        }
+        internal override Action DidLoad { get { return InterstitialAdDidLoad; } }
+        internal override Action<string> DidFail { get { return InterstitialAdDidFailWithError; } }
+        internal override Action WillLogImpression { get { return InterstitialAdWillLogImpression; } }
 
         public bool Show()
         {
-            if (disposed || !loaded)
+            if (!LogImpression(true))
             {
                 return false;
             }
-            loaded = false;
-            Console.WriteLine("Ad impression: " + PlacementId);
-            if (InterstitialAdWillLogImpression != null)
+            Later(secondsShown, () =>
             {
-                InterstitialAdWillLogImpression();
-            }
-            AdCallbacks.Later(owner, secondsShown, () =>
-            {
-                if (!disposed && interstitialAdDidClose != null)
+                if (interstitialAdDidClose != null)
                 {
                     interstitialAdDidClose();
                 }
             });
             return true;
-        }
-
-        public void Dispose()
-        {
-            disposed = true;
-            loaded = false;
         }
     }
 }

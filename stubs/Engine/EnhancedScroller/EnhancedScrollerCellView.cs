@@ -11,9 +11,6 @@ namespace EnhancedUI.EnhancedScroller
         public string cellIdentifier;
 
         [NonSerialized]
-        public int cellIndex;
-
-        [NonSerialized]
         public int dataIndex;
 
         /// <summary>True while the view shows a cell; false once it is put away for reuse.</summary>

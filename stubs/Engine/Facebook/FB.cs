@@ -13,32 +13,24 @@ namespace Facebook.Unity
 {
     public delegate void InitDelegate();
 
-    public delegate void HideUnityDelegate(bool isUnityShown);
-
     public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
     public enum HttpMethod
     {
-        GET,
-        POST,
-        DELETE
+        GET
     }
 
     public static class FB
     {
         private static readonly System.Random random = new System.Random();
 
-        public static bool IsInitialized { get; private set; }
-
         public static bool IsLoggedIn
         {
             get { return AccessToken.CurrentAccessToken != null; }
         }
 
-        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null,
-            string authResponse = null)
+        public static void Init(InitDelegate onInitComplete = null)
         {
-            IsInitialized = true;
             Later(() =>
             {
                 if (onInitComplete != null)
@@ -46,11 +38,6 @@ namespace Facebook.Unity
                     onInitComplete();
                 }
             });
-        }
-
-        /// <summary>Marks the app as opened; nothing to record here.</summary>
-        public static void ActivateApp()
-        {
         }
 
         /// <summary>Signs in as the FB_USER_ID user; the token is in place when the callback runs.</summary>
@@ -61,7 +48,7 @@ namespace Facebook.Unity
             Later(() =>
             {
                 DateTime expires = DateTime.UtcNow.AddDays(60);
-                AccessToken token = new AccessToken(Guid.NewGuid().ToString("N"), UserId(), expires, granted);
+                AccessToken token = new AccessToken(Guid.NewGuid().ToString("N"), UserId());
                 AccessToken.CurrentAccessToken = token;
 
                 JObject raw = new JObject
@@ -71,9 +58,7 @@ namespace Facebook.Unity
                     ["granted_permissions"] = string.Join(",", granted),
                     ["expiration_timestamp"] = new DateTimeOffset(expires).ToUnixTimeSeconds().ToString()
                 };
-                FacebookResult result = new FacebookResult(raw.ToString(Formatting.None));
-                result.AccessToken = token;
-                Deliver(callback, result);
+                Deliver(callback, new FacebookResult(raw.ToString(Formatting.None)));
             });
         }
 
@@ -86,10 +71,9 @@ namespace Facebook.Unity
         /// Answers "/me" and "/{id}" (with an optional "?fields=id,name,picture") for the user and
         /// the friends in the settings; anything else is an error result.
         /// </summary>
-        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null,
-            IDictionary<string, string> formData = null)
+        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null)
         {
-            FacebookResult result = AnswerGraphQuery(query, formData);
+            FacebookResult result = AnswerGraphQuery(query);
             Later(() => Deliver(callback, result));
         }
 
@@ -122,8 +106,6 @@ namespace Facebook.Unity
 
                 JObject raw = new JObject { ["request"] = requestId, ["to"] = toList };
                 result = new FacebookResult(raw.ToString(Formatting.None));
-                result.RequestID = requestId;
-                result.To = recipients;
             }
             Later(() => Deliver(callback, result));
         }
@@ -192,7 +174,7 @@ namespace Facebook.Unity
 
         #endregion
 
-        private static FacebookResult AnswerGraphQuery(string query, IDictionary<string, string> formData)
+        private static FacebookResult AnswerGraphQuery(string query)
         {
             string path = query ?? string.Empty;
             string fields = null;
@@ -208,10 +190,6 @@ namespace Facebook.Unity
                     }
                 }
                 path = path.Substring(0, questionMark);
-            }
-            if (formData != null && formData.ContainsKey("fields"))
-            {
-                fields = formData["fields"];
             }
 
             path = path.Trim('/');

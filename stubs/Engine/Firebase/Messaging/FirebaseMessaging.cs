@@ -133,16 +133,9 @@ namespace Firebase.Messaging
 
     public sealed class FirebaseNotification
     {
-        internal FirebaseNotification(string title, string body)
+        internal FirebaseNotification()
         {
-            Title = title;
-            Body = body;
         }
-
-        public string Title { get; private set; }
-
-        /// <summary>The pushed item's "alert" text.</summary>
-        public string Body { get; private set; }
     }
 
     /// <summary>
@@ -221,9 +214,7 @@ namespace Firebase.Messaging
                         : value.Type == JTokenType.Null ? null
                         : value.ToString(Formatting.None);
                 }
-                string alert;
-                data.TryGetValue("alert", out alert);
-                messages.Add(new FirebaseMessage(data, new FirebaseNotification(string.Empty, alert ?? string.Empty)));
+                messages.Add(new FirebaseMessage(data, new FirebaseNotification()));
             }
             return messages;
         }

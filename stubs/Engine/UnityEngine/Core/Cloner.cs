@@ -15,24 +15,23 @@ namespace UnityEngine
     {
         const int MaxNesting = 10;
 
-        internal static Object Clone(Object original, Transform parent, bool worldPositionStays)
+        // A new root object, placed where the original is in the world.
+        internal static Object Clone(Object original)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-            if (parent == null) parent = null;
 
-            if (original is GameObject go) return CloneTree(go, parent, worldPositionStays, null);
+            var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
+            if (original is GameObject go) return CloneTree(go, map);
             if (original is Component c)
             {
-                var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
-                CloneTree(c.gameObject, parent, worldPositionStays, map);
+                CloneTree(c.gameObject, map);
                 return map.TryGetValue(c, out Object clone) ? clone : null;
             }
             return CloneAsset(original);
         }
 
-        static GameObject CloneTree(GameObject source, Transform parent, bool worldPositionStays, Dictionary<Object, Object> map)
+        static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
         {
-            map = map ?? new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject root = CopyStructure(source, map);
             root.name = source.name + "(Clone)";
 
@@ -43,20 +42,8 @@ namespace UnityEngine
             }
 
             Transform rt = root.transform;
-            if (parent != null)
-            {
-                rt.AttachTo(parent);
-                if (worldPositionStays)
-                {
-                    rt.position = source.transform.position;
-                    rt.rotation = source.transform.rotation;
-                }
-            }
-            else
-            {
-                rt.localPosition = source.transform.position;
-                rt.localRotation = source.transform.rotation;
-            }
+            rt.localPosition = source.transform.position;
+            rt.localRot = source.transform.rotation;
             Lifecycle.SyncTree(root);
             return root;
         }
@@ -66,8 +53,6 @@ namespace UnityEngine
         {
             var copy = new GameObject(source.name);
             copy.active = source.active;
-            copy.tag = source.tag;
-            copy.layer = source.layer;
             map[source] = copy;
             map[source.transform] = copy.transform;
             copy.transform.CopyValuesFrom(source.transform);
@@ -139,7 +124,7 @@ namespace UnityEngine
                 copy = result;
                 return true;
             }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            if (Serialization.IsList(t))
             {
                 Type element = t.GetGenericArguments()[0];
                 var result = (IList)Activator.CreateInstance(t);
@@ -172,7 +157,7 @@ namespace UnityEngine
         static bool IsSerializableContainer(Type t)
         {
             if (t.IsArray) return t.GetArrayRank() == 1;
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return true;
+            if (Serialization.IsList(t)) return true;
             if (t.IsInterface || t.IsAbstract || typeof(Delegate).IsAssignableFrom(t)) return false;
             string ns = t.Namespace ?? "";
             if (ns == "System" || ns.StartsWith("System.")) return false;

@@ -1,12 +1,11 @@
 // Part of the engine stand-in (no UnityEngine counterpart): runs coroutines. A coroutine runs
 // to its first yield when started, then EngineLoop.Tick steps it once per frame when what it
-// yielded is done: null (next frame), WaitForSeconds (scaled time), WaitForEndOfFrame,
+// yielded is done: null (next frame), WaitForSeconds (game time), WaitForEndOfFrame,
 // a Coroutine (until it finishes), a CustomYieldInstruction (while keepWaiting), or a nested
 // IEnumerator (run as a sub-coroutine). Anything else waits one frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -27,7 +26,7 @@ namespace UnityEngine
                 Console.Error.WriteLine("Coroutine couldn't be started because the game object '" + who + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = owner, routine = routine };
+            var co = new Coroutine { owner = owner };
             co.stack.Push(routine);
             running.Add(co);
             Step(co);
@@ -39,19 +38,6 @@ namespace UnityEngine
         internal static void Stop(MonoBehaviour owner, Coroutine co)
         {
             if (co != null && co.owner == owner) Finish(co);
-        }
-
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine co in running.ToArray())
-                if (co.owner == owner && ReferenceEquals(co.routine, routine)) Finish(co);
-        }
-
-        internal static void StopByName(MonoBehaviour owner, string methodName)
-        {
-            // Compiler-made iterator classes are named "<Method>d__N".
-            foreach (Coroutine co in running.ToArray())
-                if (co.owner == owner && co.routine.GetType().Name.StartsWith("<" + methodName + ">")) Finish(co);
         }
 
         internal static void StopAll(MonoBehaviour owner)
@@ -93,11 +79,17 @@ namespace UnityEngine
             }
         }
 
-        internal static void StepEndOfFrame()
+        internal static void StepEndOfFrame() { StepWaiting(wait => wait is WaitForEndOfFrame); }
+
+        // Coroutines that yielded this one go on as soon as it has run to its end.
+        static void ResumeWaitersOf(Coroutine done) { StepWaiting(wait => ReferenceEquals(wait, done)); }
+
+        // Steps each coroutine whose wait matches (or drops it when its owner is gone).
+        static void StepWaiting(Func<object, bool> matches)
         {
             foreach (Coroutine co in running.ToArray())
             {
-                if (co.finished || !(co.waitingFor is WaitForEndOfFrame)) continue;
+                if (co.finished || !matches(co.waitingFor)) continue;
                 if (!OwnerAlive(co)) { Finish(co); continue; }
                 Step(co);
             }
@@ -127,17 +119,6 @@ namespace UnityEngine
                 }
             }
             return true;
-        }
-
-        // Coroutines that yielded this one go on as soon as it has run to its end.
-        static void ResumeWaitersOf(Coroutine done)
-        {
-            foreach (Coroutine co in running.ToArray())
-            {
-                if (co.finished || !ReferenceEquals(co.waitingFor, done)) continue;
-                if (!OwnerAlive(co)) { Finish(co); continue; }
-                Step(co);
-            }
         }
 
         // Runs the coroutine until it yields something to wait for, or ends.

@@ -1,12 +1,11 @@
 // Part of the engine stand-in (no UnityEngine counterpart): the frame loop and the registry of
-// live GameObjects. Tick(deltaTime) runs one frame: posted actions, Start, Update, Invoke,
-// coroutines, LateUpdate, end-of-frame coroutines, then the destroys that are due. Post hands
-// work from other threads to the next Tick. Reset empties the scene between tests.
+// live GameObjects. Tick(deltaTime) runs one frame: posted actions, Start, Update, coroutines,
+// LateUpdate, end-of-frame coroutines, then the pending destroys. Post hands work from other
+// threads to the next Tick. Reset empties the scene between tests.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -14,16 +13,7 @@ namespace UnityEngine
     {
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
-        static readonly List<(Object obj, double due)> destroyQueue = new List<(Object, double)>();
-        static readonly List<Invocation> invokes = new List<Invocation>();
-
-        sealed class Invocation
-        {
-            public MonoBehaviour owner;
-            public string method;
-            public double due;
-            public float repeatRate;
-        }
+        static readonly List<Object> destroyQueue = new List<Object>();
 
         // Every live GameObject (active or not), in creation order.
         public static IEnumerable<GameObject> AllObjects
@@ -63,7 +53,6 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in scripts)
                 if (mb.started && Runs(mb)) Lifecycle.Send(mb, "Update");
 
-            RunInvokes();
             CoroutineRunner.StepAll();
 
             foreach (MonoBehaviour mb in LiveScripts())
@@ -82,7 +71,6 @@ namespace UnityEngine
             lock (objects) objects.Clear();
             while (posted.TryDequeue(out _)) { }
             destroyQueue.Clear();
-            invokes.Clear();
             CoroutineRunner.Clear();
             Time.Reset();
         }
@@ -131,52 +119,16 @@ namespace UnityEngine
 
         // ---- Destroy ----
 
-        internal static void ScheduleDestroy(Object obj, float delay)
+        internal static void ScheduleDestroy(Object obj)
         {
-            destroyQueue.Add((obj, Time.timeNow + Math.Max(0f, delay)));
+            destroyQueue.Add(obj);
         }
-
-        internal static void DestroyNow(Object obj) { Lifecycle.DestroyNow(obj); }
 
         static void RunDestroys()
         {
-            var due = destroyQueue.Where(d => d.due <= Time.timeNow + 1e-6).ToList();
-            destroyQueue.RemoveAll(d => d.due <= Time.timeNow + 1e-6);
-            foreach (var d in due) Lifecycle.DestroyNow(d.obj);
-        }
-
-        // ---- Invoke ----
-
-        internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeatRate)
-        {
-            if (Lifecycle.FindMethod(owner.GetType(), method) == null)
-            {
-                Console.Error.WriteLine("Trying to Invoke method: " + owner.GetType().Name + "." + method + " couldn't be called.");
-                return;
-            }
-            invokes.Add(new Invocation { owner = owner, method = method, due = Time.timeNow + Math.Max(0f, delay), repeatRate = repeatRate });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Any(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-        }
-
-        static void RunInvokes()
-        {
-            foreach (Invocation inv in invokes.ToArray())
-            {
-                if (!invokes.Contains(inv) || inv.due > Time.timeNow + 1e-6) continue;
-                if (inv.owner.destroyed) { invokes.Remove(inv); continue; }
-                if (inv.repeatRate > 0f) inv.due += inv.repeatRate;
-                else invokes.Remove(inv);
-                Lifecycle.Send(inv.owner, inv.method);
-            }
+            Object[] due = destroyQueue.ToArray();
+            destroyQueue.Clear();
+            foreach (Object obj in due) Lifecycle.DestroyNow(obj);
         }
     }
 }

@@ -24,19 +24,8 @@ namespace UnityEngine
             EngineLoop.Register(this);
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
-
         public Transform transform { get { return rectTransform; } }
         public GameObject gameObject { get { return this; } }
-
-        public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
-        public bool isStatic { get; set; }
-
-        public bool CompareTag(string tag) { return this.tag == tag; }
 
         public bool activeSelf { get { return active; } }
 
@@ -72,12 +61,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null && !(component is Object o && o == null);
-        }
-
         public Component[] GetComponents(Type type)
         {
             return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
@@ -85,25 +68,13 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() { return GetComponents(typeof(T)).Cast<T>().ToArray(); }
 
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponents<T>());
-        }
-
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             return GetComponentsInChildren(type, includeInactive).FirstOrDefault();
         }
 
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        }
+        public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }
 
         // Depth first: this object, then each child's subtree in sibling order.
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
@@ -113,20 +84,7 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
-            return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
-        }
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result)
-        {
-            result.Clear();
-            result.AddRange(GetComponentsInChildren<T>(includeInactive));
-        }
-
-        public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
+        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren(typeof(T), false).Cast<T>().ToArray(); }
 
         static void CollectInChildren(GameObject go, Type type, bool includeInactive, List<Component> found)
         {
@@ -134,62 +92,6 @@ namespace UnityEngine
             found.AddRange(go.GetComponents(type));
             foreach (Transform child in go.rectTransform.children.ToArray())
                 CollectInChildren(child.gameObject, type, includeInactive, found);
-        }
-
-        public Component GetComponentInParent(Type type) { return GetComponentInParent(type, false); }
-
-        public Component GetComponentInParent(Type type, bool includeInactive)
-        {
-            for (Transform t = rectTransform; t != null; t = t.parentTransform)
-            {
-                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-                Component c = t.gameObject.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
-        }
-
-        public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T), false); }
-
-        public T GetComponentInParent<T>(bool includeInactive) { return (T)(object)GetComponentInParent(typeof(T), includeInactive); }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var found = new List<T>();
-            for (Transform t = rectTransform; t != null; t = t.parentTransform)
-            {
-                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-                found.AddRange(t.gameObject.GetComponents<T>());
-            }
-            return found.ToArray();
-        }
-
-        // ---- Finding ----
-
-        // The first active object with this name, or whose path ends with "Parent/Child".
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject go in EngineLoop.AllObjects)
-            {
-                if (!go.activeInHierarchy) continue;
-                if (go.name == name) return go;
-                if (!name.Contains("/")) continue;
-                string path = Transform.PathOf(go.transform);
-                if (name.StartsWith("/") ? path == name.Substring(1) : path == name || path.EndsWith("/" + name)) return go;
-            }
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return EngineLoop.AllObjects.FirstOrDefault(go => go.activeInHierarchy && go.tag == tag);
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return EngineLoop.AllObjects.Where(go => go.activeInHierarchy && go.tag == tag).ToArray();
         }
     }
 }

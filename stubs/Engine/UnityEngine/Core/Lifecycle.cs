@@ -3,7 +3,6 @@
 // components ([RequireComponent], placeholders, Awake/OnEnable), keeps OnEnable/OnDisable in step
 // with activation, and destroys objects. Exceptions from scripts are printed and swallowed.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -12,12 +11,12 @@ namespace UnityEngine
 {
     internal static class Lifecycle
     {
-        static readonly Dictionary<(Type, string, int), MethodInfo> methodCache = new Dictionary<(Type, string, int), MethodInfo>();
+        static readonly Dictionary<(Type, string), MethodInfo> methodCache = new Dictionary<(Type, string), MethodInfo>();
 
-        // A method of this name and parameter count, declared on the type or any base (private too).
-        internal static MethodInfo FindMethod(Type type, string name, int parameterCount = 0)
+        // A method of this name without parameters, declared on the type or any base (private too).
+        static MethodInfo FindMethod(Type type, string name)
         {
-            var key = (type, name, parameterCount);
+            var key = (type, name);
             lock (methodCache)
             {
                 if (methodCache.TryGetValue(key, out MethodInfo cached)) return cached;
@@ -28,7 +27,7 @@ namespace UnityEngine
             {
                 foreach (MethodInfo m in t.GetMethods(flags))
                 {
-                    if (m.Name == name && m.GetParameters().Length == parameterCount && !m.IsGenericMethodDefinition)
+                    if (m.Name == name && m.GetParameters().Length == 0 && !m.IsGenericMethodDefinition)
                     {
                         found = m;
                         break;
@@ -83,10 +82,8 @@ namespace UnityEngine
 
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                {
-                    if (needed != null && needed != type && go.GetComponent(needed) == null) AddComponent(go, needed);
-                }
+                Type needed = req.m_Type0;
+                if (needed != null && needed != type && go.GetComponent(needed) == null) AddComponent(go, needed);
             }
 
             Component c = CreateComponent(go, type);
@@ -171,10 +168,7 @@ namespace UnityEngine
             {
                 CoroutineRunner.StopAllOn(g);
                 foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().ToArray())
-                {
-                    EngineLoop.CancelInvoke(mb, null);
                     if (mb.awoken && !mb.destroyed) Send(mb, "OnDestroy");
-                }
             }
             go.transform.AttachTo(null);
             foreach (GameObject g in tree)
@@ -191,7 +185,6 @@ namespace UnityEngine
             {
                 Disable(mb);
                 CoroutineRunner.StopAll(mb);
-                EngineLoop.CancelInvoke(mb, null);
                 if (mb.awoken) Send(mb, "OnDestroy");
             }
             c.destroyed = true;

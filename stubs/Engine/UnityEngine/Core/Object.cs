@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Object: the base of every engine object. Names, instance ids,
 // Destroy (at the end of the frame), Instantiate (see Cloner.cs), FindObjectOfType, and the
-// engine's null rule: a destroyed object compares equal to null and is false as a bool.
+// engine's null rule: a destroyed object compares equal to null.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,8 +28,6 @@ namespace UnityEngine
         internal virtual string GetObjectName() { return objectName; }
         internal virtual void SetObjectName(string value) { objectName = value; }
 
-        public int GetInstanceID() { return instanceId; }
-
         public override string ToString()
         {
             if (destroyed) return "null";
@@ -56,90 +54,27 @@ namespace UnityEngine
 
         public static bool operator !=(Object a, Object b) { return !(a == b); }
 
-        public static implicit operator bool(Object o) { return !IsNull(o); }
-
         // ---- Destroy ----
 
-        public static void Destroy(Object obj) { Destroy(obj, 0f); }
-
-        public static void Destroy(Object obj, float t)
+        public static void Destroy(Object obj)
         {
             if (IsNull(obj)) return;
-            EngineLoop.ScheduleDestroy(obj, t);
+            EngineLoop.ScheduleDestroy(obj);
         }
 
-        public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+        public static void DestroyImmediate(Object obj)
         {
             if (IsNull(obj)) return;
-            EngineLoop.DestroyNow(obj);
+            Lifecycle.DestroyNow(obj);
         }
 
         public static void DontDestroyOnLoad(Object target) { }
 
         // ---- Instantiate ----
 
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Clone(original, null, false);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Cloner.Clone(original, parent, false);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Cloner.Clone(original, parent, instantiateInWorldSpace);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object clone = Cloner.Clone(original, null, false);
-            SetPlacement(clone, position, rotation);
-            return clone;
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            Object clone = Cloner.Clone(original, parent, false);
-            SetPlacement(clone, position, rotation);
-            return clone;
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Cloner.Clone(original, null, false);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, false);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, worldPositionStays);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation, parent);
-        }
-
-        static void SetPlacement(Object clone, Vector3 position, Quaternion rotation)
-        {
-            Transform t = clone is GameObject go ? go.transform : (clone as Component)?.transform;
-            if (t == null) return;
-            t.position = position;
-            t.rotation = rotation;
+            return (T)Cloner.Clone(original);
         }
 
         // ---- Find ----
@@ -152,11 +87,6 @@ namespace UnityEngine
         public static Object FindObjectOfType(Type type)
         {
             return FindObjectsOfType(type).FirstOrDefault();
-        }
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            return FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
         }
 
         // Like the engine: only objects active in the hierarchy are found.

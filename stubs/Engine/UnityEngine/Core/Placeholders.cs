@@ -4,7 +4,6 @@
 // field, a child's transform, a blank asset (Sprite, Texture2D, …), an empty array or list, a new
 // RectOffset. Placeholders nest at most 3 deep and never repeat the owner's own type.
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine
@@ -41,7 +40,7 @@ namespace UnityEngine
         {
             Type t = field.FieldType;
             if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
+            if (Serialization.IsList(t)) return Activator.CreateInstance(t);
             if (t == typeof(RectOffset)) return new RectOffset();
             if (t == typeof(GameObject)) return Child(owner, field.Name);
             if (typeof(Transform).IsAssignableFrom(t)) return Child(owner, field.Name).transform;

@@ -11,19 +11,6 @@ namespace UnityEngine
         public int top;
         public int bottom;
 
-        public RectOffset() { }
-
-        public RectOffset(int left, int right, int top, int bottom)
-        {
-            this.left = left;
-            this.right = right;
-            this.top = top;
-            this.bottom = bottom;
-        }
-
-        public int horizontal { get { return left + right; } }
-        public int vertical { get { return top + bottom; } }
-
         public override string ToString()
         {
             return "RectOffset (l:" + left + " r:" + right + " t:" + top + " b:" + bottom + ")";

@@ -5,9 +5,6 @@ namespace UnityEngine
 {
     public sealed class RectTransform : Transform
     {
-        public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
-        public enum Axis { Horizontal = 0, Vertical = 1 }
-
         Vector2 anchorMinValue = new Vector2(0.5f, 0.5f);
         Vector2 anchorMaxValue = new Vector2(0.5f, 0.5f);
         Vector2 pivotValue = new Vector2(0.5f, 0.5f);
@@ -19,12 +16,6 @@ namespace UnityEngine
         {
             get { return new Vector2(localPos.x, localPos.y); }
             set { localPos = new Vector3(value.x, value.y, localPos.z); }
-        }
-
-        public Vector3 anchoredPosition3D
-        {
-            get { return localPos; }
-            set { localPos = value; }
         }
 
         public Vector2 sizeDelta { get { return sizeDeltaValue; } set { sizeDeltaValue = value; } }
@@ -68,44 +59,6 @@ namespace UnityEngine
                 Vector2 size = sizeDelta + Vector2.Scale(ParentSize(), anchorMax - anchorMin);
                 return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
             }
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            int i = (int)axis;
-            Vector2 sd = sizeDelta;
-            sd[i] = size - ParentSize()[i] * (anchorMax[i] - anchorMin[i]);
-            sizeDelta = sd;
-        }
-
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            int axis = (edge == Edge.Top || edge == Edge.Bottom) ? 1 : 0;
-            bool end = edge == Edge.Top || edge == Edge.Right;
-            float anchorValue = end ? 1f : 0f;
-            Vector2 min = anchorMin, max = anchorMax, sd = sizeDelta, ap = anchoredPosition;
-            min[axis] = anchorValue;
-            max[axis] = anchorValue;
-            sd[axis] = size;
-            ap[axis] = end ? -inset - size * (1f - pivot[axis]) : inset + size * pivot[axis];
-            anchorMin = min;
-            anchorMax = max;
-            sizeDelta = sd;
-            anchoredPosition = ap;
-        }
-
-        public void GetWorldCorners(Vector3[] fourCornersArray) { GetLocalCorners(fourCornersArray, position); }
-
-        public void GetLocalCorners(Vector3[] fourCornersArray) { GetLocalCorners(fourCornersArray, Vector3.zero); }
-
-        void GetLocalCorners(Vector3[] corners, Vector3 origin)
-        {
-            if (corners == null || corners.Length < 4) return;
-            Rect r = rect;
-            corners[0] = origin + new Vector3(r.xMin, r.yMin, 0f);
-            corners[1] = origin + new Vector3(r.xMin, r.yMax, 0f);
-            corners[2] = origin + new Vector3(r.xMax, r.yMax, 0f);
-            corners[3] = origin + new Vector3(r.xMax, r.yMin, 0f);
         }
 
         internal override void CopyValuesFrom(Transform other)

@@ -12,6 +12,8 @@ namespace UnityEngine
     {
         const BindingFlags InstanceFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
+        internal static bool IsList(Type t) { return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>); }
+
         internal static bool IsEngineType(Type t)
         {
             string ns = t.Namespace ?? "";

@@ -27,8 +27,6 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public void SetParent(Transform p) { SetParent(p, true); }
-
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (ReferenceEquals(p, null) || p.destroyed) p = null;
@@ -60,16 +58,6 @@ namespace UnityEngine
             if (p != null) p.children.Add(this);
         }
 
-        public Transform root
-        {
-            get
-            {
-                Transform t = this;
-                while (t.parentTransform != null) t = t.parentTransform;
-                return t;
-            }
-        }
-
         public int childCount { get { return children.Count; } }
 
         public Transform GetChild(int index)
@@ -84,58 +72,17 @@ namespace UnityEngine
             foreach (Transform child in children.ToArray()) child.SetParent(null, true);
         }
 
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-        public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
-
-        public void SetSiblingIndex(int index)
+        public void SetAsLastSibling()
         {
             if (parentTransform == null) return;
-            List<Transform> list = parentTransform.children;
-            list.Remove(this);
-            list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
-        }
-
-        // A child by name, or a path of names "a/b/c" below this transform.
-        public Transform Find(string n)
-        {
-            Transform current = this;
-            foreach (string part in n.Split('/'))
-            {
-                if (part.Length == 0) continue;
-                Transform next = null;
-                foreach (Transform child in current.children)
-                {
-                    if (child.name == part) { next = child; break; }
-                }
-                if (next == null) return null;
-                current = next;
-            }
-            return current;
-        }
-
-        public Transform FindChild(string n) { return Find(n); }
-
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.parentTransform)
-                if (t == p) return true;
-            return false;
+            parentTransform.children.Remove(this);
+            parentTransform.children.Add(this);
         }
 
         public IEnumerator GetEnumerator()
         {
             // A copy, so the loop body may re-parent or destroy children.
             return children.ToArray().GetEnumerator();
-        }
-
-        internal static string PathOf(Transform t)
-        {
-            string path = t.name;
-            for (Transform p = t.parentTransform; p != null; p = p.parentTransform) path = p.name + "/" + path;
-            return path;
         }
 
         // ---- Position, rotation, scale ----
@@ -152,28 +99,15 @@ namespace UnityEngine
             set { localPos = parentTransform == null ? value : value - parentTransform.position; }
         }
 
-        public Quaternion localRotation
-        {
-            get { return localRot; }
-            set { localRot = value; }
-        }
-
         public Quaternion rotation
         {
             get { return parentTransform == null ? localRot : parentTransform.rotation * localRot; }
             set { localRot = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return localRot.eulerAngles; }
-            set { localRot = Quaternion.Euler(value); }
-        }
-
         public Vector3 eulerAngles
         {
             get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
         }
 
         public Vector3 localScale
@@ -181,33 +115,6 @@ namespace UnityEngine
             get { return localScl; }
             set { localScl = value; }
         }
-
-        public Vector3 lossyScale
-        {
-            get { return parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl); }
-        }
-
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
-
-        public void Translate(Vector3 translation) { localPos += translation; }
-
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-
-        public void Rotate(Vector3 eulers) { localRot = localRot * Quaternion.Euler(eulers); }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle)); }
-
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-        {
-            this.position = position;
-            this.rotation = rotation;
-        }
-
-        public Vector3 TransformPoint(Vector3 p) { return position + p; }
-
-        public Vector3 InverseTransformPoint(Vector3 p) { return p - position; }
 
         internal virtual void CopyValuesFrom(Transform other)
         {

@@ -1,7 +1,6 @@
 // Stand-in for the UnityEngine coroutine yield types: YieldInstruction, Coroutine,
-// WaitForSeconds, WaitForSecondsRealtime, WaitForEndOfFrame, CustomYieldInstruction, WaitUntil,
-// WaitWhile. The runner that understands them is in CoroutineRunner.cs.
-using System;
+// WaitForSeconds, WaitForEndOfFrame, CustomYieldInstruction. The runner that understands them is
+// in CoroutineRunner.cs.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -13,7 +12,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator routine;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool finished;
 
@@ -25,7 +23,7 @@ namespace UnityEngine
         internal Coroutine() { }
     }
 
-    // Waits the given seconds of scaled game time.
+    // Waits the given seconds of game time.
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal readonly float seconds;
@@ -34,8 +32,6 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
     // Something a coroutine can wait on: it waits as long as keepWaiting is true.
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -43,44 +39,6 @@ namespace UnityEngine
 
         public object Current { get { return null; } }
         public bool MoveNext() { return keepWaiting; }
-        public virtual void Reset() { }
-    }
-
-    // Waits unscaled seconds. Measured in the frame loop's unscaled time (Tick deltas), so a
-    // test that ticks with a fixed delta does not really wait.
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        double waitUntil = -1;
-
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-
-        public float waitTime { get; set; }
-
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (waitUntil < 0) waitUntil = Time.unscaledNow + waitTime;
-                if (Time.unscaledNow < waitUntil - 1e-6) return true;
-                waitUntil = -1;
-                return false;
-            }
-        }
-
-        public override void Reset() { waitUntil = -1; }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
+        public void Reset() { }
     }
 }

@@ -1,8 +1,7 @@
-// Stand-in for UnityEngine.AndroidJavaObject and AndroidJavaClass: no Java here. Every call is
-// recorded (AndroidJavaObject.calls); an intent keeps its action, type and extras, and when an
-// activity's startActivity gets one, it is printed to standard output, e.g.
-// "Android intent: android.intent.action.SEND text/plain EXTRA_TEXT=hi" (a chooser prints the
-// intent it wraps; line breaks in values print as \n).
+// Stand-in for UnityEngine.AndroidJavaObject and AndroidJavaClass: no Java here. An intent keeps
+// its action, type and extras, and when an activity's startActivity gets one, it is printed to
+// standard output, e.g. "Android intent: android.intent.action.SEND text/plain EXTRA_TEXT=hi"
+// (a chooser prints the intent it wraps; line breaks in values print as \n).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,9 +11,6 @@ namespace UnityEngine
     public class AndroidJavaObject : IDisposable
     {
         const string IntentClass = "android.content.Intent";
-
-        // Every call made, in order, as "class.method(arg, …)".
-        public static readonly List<string> calls = new List<string>();
 
         static readonly Dictionary<string, object> statics = new Dictionary<string, object>();
 
@@ -26,12 +22,10 @@ namespace UnityEngine
         public AndroidJavaObject(string className, params object[] args)
         {
             this.className = className;
-            Record("new", args);
         }
 
         public void Call(string methodName, params object[] args)
         {
-            Record(methodName, args);
             if (methodName == "startActivity" && args.Length > 0 && args[0] is AndroidJavaObject intent)
                 Console.WriteLine(intent.Describe());
         }
@@ -39,7 +33,6 @@ namespace UnityEngine
         // Intent setters change this intent and return it, as Java's builder methods do.
         public T Call<T>(string methodName, params object[] args)
         {
-            Record(methodName, args);
             if (methodName == "setAction" && args.Length > 0) action = Convert.ToString(args[0]);
             else if (methodName == "setType" && args.Length > 0) mimeType = Convert.ToString(args[0]);
             else if (methodName == "putExtra" && args.Length > 1)
@@ -47,12 +40,9 @@ namespace UnityEngine
             return this is T self ? self : default(T);
         }
 
-        public void CallStatic(string methodName, params object[] args) { Record(methodName, args); }
-
         // Intent.createChooser(target, title) gives a chooser intent wrapping the target.
         public T CallStatic<T>(string methodName, params object[] args)
         {
-            Record(methodName, args);
             if (className == IntentClass && methodName == "createChooser" && typeof(T) == typeof(AndroidJavaObject))
             {
                 var chooser = new AndroidJavaObject(IntentClass);
@@ -68,7 +58,6 @@ namespace UnityEngine
         // field (such as UnityPlayer.currentActivity) is a new recorded object, kept for later.
         public T GetStatic<T>(string fieldName)
         {
-            Record("get " + fieldName, new object[0]);
             string key = className + "." + fieldName;
             object value;
             if (!statics.TryGetValue(key, out value))
@@ -84,19 +73,7 @@ namespace UnityEngine
             return value is T typed ? typed : default(T);
         }
 
-        public void SetStatic<T>(string fieldName, T val)
-        {
-            Record("set " + fieldName, new object[] { val });
-            statics[className + "." + fieldName] = val;
-        }
-
         public void Dispose() { }
-
-        void Record(string methodName, object[] args)
-        {
-            string list = string.Join(", ", (args ?? new object[0]).Select(a => a is AndroidJavaObject o ? o.className : Convert.ToString(a)));
-            lock (calls) calls.Add(className + "." + methodName + "(" + list + ")");
-        }
 
         string Describe()
         {

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Animator: no animation plays. It keeps the bool parameters it is given,
-// by name or by hash (an unknown bool reads false); other parameters are accepted and dropped.
+// by name or by hash (an unknown bool reads false).
 // The bools are kept in lists so that Instantiate copies them, as a clone keeps its controller's
 // parameters. HasBool is a stand-in extra: SceneInput.ScreenText hides what sits under a closed
 // "Open".
@@ -42,12 +42,5 @@ namespace UnityEngine
         }
 
         public bool HasBool(string name) { return boolIds.Contains(StringToHash(name)); }
-
-        public void SetInteger(string name, int value) { }
-        public void SetInteger(int id, int value) { }
-        public void SetFloat(string name, float value) { }
-        public void SetFloat(int id, float value) { }
-        public void SetTrigger(string name) { }
-        public void SetTrigger(int id) { }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Application and RuntimePlatform. Settings (environment variables,
 // read on each use): APP_VERSION (default "1.0.0"), UNITY_PLATFORM (a RuntimePlatform name such
 // as "Android" or "IPhonePlayer"; default LinuxPlayer), PERSISTENT_DATA_PATH (default a folder
-// in the temp dir). OpenURL prints "OpenURL: <url>" and remembers the URL.
+// in the temp dir). OpenURL prints "OpenURL: <url>".
 using System;
 using System.IO;
 
@@ -9,15 +9,9 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16,
-        WebGLPlayer = 17
+        LinuxPlayer = 13
     }
 
     public static class Application
@@ -25,9 +19,6 @@ namespace UnityEngine
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
         public static event LogCallback logMessageReceived;
-
-        // Stand-in extra: the URL most recently given to OpenURL (null before any).
-        public static string lastOpenedURL { get; private set; }
 
         public static string version
         {
@@ -65,7 +56,6 @@ namespace UnityEngine
 
         public static void OpenURL(string url)
         {
-            lastOpenedURL = url;
             Console.WriteLine("OpenURL: " + url);
         }
 

@@ -1,9 +1,9 @@
 // Stand-in for the engine's asset types Texture, Texture2D, Sprite (and SpriteMeshType),
-// Material, AudioClip and Font: blank objects that only carry their sizes. A Texture2D learns
+// Material and AudioClip: blank objects that only carry their sizes. A Texture2D learns
 // its width and height from PNG bytes.
 namespace UnityEngine
 {
-    public enum SpriteMeshType { FullRect = 0, Tight = 1 }
+    public enum SpriteMeshType { FullRect = 0 }
 
     public class Texture : Object
     {
@@ -32,8 +32,6 @@ namespace UnityEngine
             return true;
         }
 
-        public void Apply() { }
-
         internal static bool ReadPngSize(byte[] data, out int w, out int h)
         {
             w = h = 0;
@@ -52,16 +50,10 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-        {
-            return Create(texture, rect, pivot, 100f);
-        }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
-            return new Sprite { texture = texture, rect = rect };
+            return new Sprite { texture = texture };
         }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType)
@@ -73,6 +65,4 @@ namespace UnityEngine
     public class Material : Object { }
 
     public class AudioClip : Object { }
-
-    public class Font : Object { }
 }

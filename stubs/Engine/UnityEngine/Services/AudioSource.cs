@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AudioSource: no sound; it keeps its settings and whether it plays.
+// Stand-in for UnityEngine.AudioSource: no sound; it keeps its settings.
 namespace UnityEngine
 {
     public class AudioSource : Behaviour
@@ -6,9 +6,7 @@ namespace UnityEngine
         float level = 1f;
 
         public AudioClip clip;
-        public bool mute;
         public bool loop;
-        public bool isPlaying { get; private set; }
 
         public float volume
         {
@@ -16,9 +14,7 @@ namespace UnityEngine
             set { level = Mathf.Clamp01(value); }
         }
 
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
         public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 }

@@ -4,7 +4,7 @@ using System;
 
 namespace UnityEngine
 {
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+    public enum LogType { Error = 0, Warning = 2, Log = 3 }
 
     public static class Debug
     {
@@ -15,11 +15,6 @@ namespace UnityEngine
         public static void LogWarning(object message) { Write(message, "", LogType.Warning); }
 
         public static void LogError(object message) { Write(message, Environment.StackTrace, LogType.Error); }
-
-        public static void LogException(Exception exception)
-        {
-            Write(exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "", LogType.Exception);
-        }
 
         static void Write(object message, string stackTrace, LogType type)
         {

@@ -21,12 +21,10 @@ namespace UnityEngine
             Error = (sender, e) => { if (e.ErrorContext.Error is JsonSerializationException) e.ErrorContext.Handled = true; }
         };
 
-        public static string ToJson(object obj) { return ToJson(obj, false); }
-
-        public static string ToJson(object obj, bool prettyPrint)
+        public static string ToJson(object obj)
         {
             if (obj == null) return "";
-            return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
+            return JsonConvert.SerializeObject(obj, Formatting.None, settings);
         }
 
         public static T FromJson<T>(string json)
@@ -47,12 +45,6 @@ namespace UnityEngine
             {
                 throw new ArgumentException("JSON parse error: " + e.Message, e);
             }
-        }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrWhiteSpace(json)) return;
-            JsonConvert.PopulateObject(json, objectToOverwrite, settings);
         }
 
         // Public or [SerializeField] instance fields, not [NonSerialized]; no properties.
@@ -80,14 +72,9 @@ namespace UnityEngine
                 property.Readable = true;
                 property.Writable = true;
                 Type type = property.PropertyType;
-                if (type == typeof(string) || type.IsArray || IsList(type))
+                if (type == typeof(string) || type.IsArray || Serialization.IsList(type))
                     property.ValueProvider = new NeverNull(property.ValueProvider, type);
                 return property;
-            }
-
-            static bool IsList(Type type)
-            {
-                return type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
             }
         }
 

@@ -20,8 +20,6 @@ namespace UnityEngine
         static Store store;
         static string storePath;
 
-        public static int GetInt(string key) { return GetInt(key, 0); }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
         public static string GetString(string key) { return GetString(key, ""); }
 
         public static int GetInt(string key, int defaultValue)
@@ -29,9 +27,9 @@ namespace UnityEngine
             lock (gate) { int v; return Current().ints.TryGetValue(key, out v) ? v : defaultValue; }
         }
 
-        public static float GetFloat(string key, float defaultValue)
+        public static float GetFloat(string key)
         {
-            lock (gate) { float v; return Current().floats.TryGetValue(key, out v) ? v : defaultValue; }
+            lock (gate) { float v; return Current().floats.TryGetValue(key, out v) ? v : 0f; }
         }
 
         public static string GetString(string key, string defaultValue)
@@ -52,30 +50,6 @@ namespace UnityEngine
         public static void SetString(string key, string value)
         {
             lock (gate) { Remove(key); Current().strings[key] = value ?? ""; Write(); }
-        }
-
-        public static bool HasKey(string key)
-        {
-            lock (gate)
-            {
-                Store s = Current();
-                return s.ints.ContainsKey(key) || s.floats.ContainsKey(key) || s.strings.ContainsKey(key);
-            }
-        }
-
-        public static void DeleteKey(string key)
-        {
-            lock (gate) { Remove(key); Write(); }
-        }
-
-        public static void DeleteAll()
-        {
-            lock (gate) { Current(); store = new Store(); Write(); }
-        }
-
-        public static void Save()
-        {
-            lock (gate) { Current(); Write(); }
         }
 
         static void Remove(string key)

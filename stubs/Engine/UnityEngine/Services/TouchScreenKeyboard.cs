@@ -5,14 +5,7 @@ namespace UnityEngine
 {
     public enum TouchScreenKeyboardType
     {
-        Default = 0,
-        ASCIICapable = 1,
-        NumbersAndPunctuation = 2,
-        URL = 3,
-        NumberPad = 4,
-        PhonePad = 5,
-        NamePhonePad = 6,
-        EmailAddress = 7
+        Default = 0
     }
 
     public class TouchScreenKeyboard
@@ -21,8 +14,6 @@ namespace UnityEngine
 
         // The keyboard open now (null when none is).
         public static TouchScreenKeyboard Current { get; private set; }
-
-        public static bool visible { get { return Current != null; } }
 
         public string text { get; set; }
         public bool done { get; private set; }

@@ -25,7 +25,6 @@ namespace UnityEngine
 
         public string url { get; private set; }
         public bool isDone { get; private set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
         public string error { get; private set; }
         public Dictionary<string, string> responseHeaders { get; private set; }
         public byte[] bytes { get { return body; } }
@@ -34,8 +33,6 @@ namespace UnityEngine
         public override bool keepWaiting { get { return !isDone; } }
 
         public WWW(string url) : this(url, null, null) { }
-
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
@@ -54,17 +51,6 @@ namespace UnityEngine
             }
             HttpRequestMessage request = BuildRequest(Route(target), postData, headers);
             Task.Run(() => Send(request));
-        }
-
-        // A new texture holding the downloaded image's size.
-        public Texture2D texture
-        {
-            get
-            {
-                var t = new Texture2D(2, 2);
-                t.LoadImage(body);
-                return t;
-            }
         }
 
         public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(body); }

@@ -6,7 +6,6 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         public Material material;
-        public bool raycastTarget = true;
 
         public RectTransform rectTransform { get { return transform as RectTransform; } }
     }
@@ -16,7 +15,6 @@ namespace UnityEngine.UI
         float fill = 1f;
 
         public Sprite sprite;
-        public bool preserveAspect;
         public bool fillClockwise = true;
 
         // Clamped to 0..1, as the engine does, so a sweep meets its ends exactly.
@@ -36,9 +34,6 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         string content = "";
-
-        public Font font;
-        public int fontSize = 14;
 
         public string text
         {

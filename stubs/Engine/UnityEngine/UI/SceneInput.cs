@@ -45,7 +45,7 @@ namespace UnityEngine
             }
             IPointerClickHandler[] handlers = go.GetComponents<IPointerClickHandler>();
             if (handlers.Length == 0) throw new InvalidOperationException("No Button on '" + name + "'");
-            foreach (IPointerClickHandler h in handlers) h.OnPointerClick(new PointerEventData { pointerPress = go });
+            foreach (IPointerClickHandler h in handlers) h.OnPointerClick(new PointerEventData());
         }
 
         // Calls a public method of that name on the first component that has one, with arg
@@ -66,7 +66,7 @@ namespace UnityEngine
                 MethodInfo chosen = (arg != null ? one ?? none : none ?? one);
                 object[] args = chosen.GetParameters().Length == 0
                     ? new object[0]
-                    : new[] { Convert(arg, chosen.GetParameters()[0].ParameterType, go) };
+                    : new[] { Convert(arg, chosen.GetParameters()[0].ParameterType) };
                 try
                 {
                     return chosen.Invoke(c, args);
@@ -110,7 +110,7 @@ namespace UnityEngine
             if (rect == null || rect.content == null)
                 throw new InvalidOperationException("Nothing to scroll on '" + name + "'");
 
-            var drag = new PointerEventData { pointerPress = go };
+            var drag = new PointerEventData();
             foreach (IBeginDragHandler h in go.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(drag);
             Vector2 p = rect.content.anchoredPosition;
             if (rect.vertical) p.y = position;
@@ -187,9 +187,9 @@ namespace UnityEngine
             return go;
         }
 
-        static object Convert(string arg, Type type, GameObject target)
+        static object Convert(string arg, Type type)
         {
-            if (typeof(BaseEventData).IsAssignableFrom(type)) return new PointerEventData { pointerPress = target };
+            if (typeof(BaseEventData).IsAssignableFrom(type)) return new PointerEventData();
             if (arg == null) return type.IsValueType ? Activator.CreateInstance(type) : null;
             if (type == typeof(string)) return arg;
             if (type.IsEnum) return Enum.Parse(type, arg, true);

@@ -9,8 +9,6 @@ namespace UnityEngine.UI
 {
     public class ScrollRect : MonoBehaviour
     {
-        public enum MovementType { Unrestricted, Elastic, Clamped }
-
         [Serializable]
         public class ScrollRectEvent : UnityEvent<Vector2> { }
 
@@ -18,26 +16,14 @@ namespace UnityEngine.UI
         public RectTransform viewport;
         public bool horizontal = true;
         public bool vertical = true;
-        public MovementType movementType = MovementType.Elastic;
-        public float elasticity = 0.1f;
-        public bool inertia = true;
-        public float decelerationRate = 0.135f;
-        public float scrollSensitivity = 1f;
-        public Scrollbar horizontalScrollbar;
-        public Scrollbar verticalScrollbar;
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
-
-        public Vector2 velocity { get; set; }
 
         RectTransform seenContent;
         Vector2 seenPosition;
 
-        public void StopMovement() { velocity = Vector2.zero; }
-
         public Vector2 normalizedPosition
         {
             get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); }
-            set { horizontalNormalizedPosition = value.x; verticalNormalizedPosition = value.y; }
         }
 
         public float horizontalNormalizedPosition
@@ -49,13 +35,6 @@ namespace UnityEngine.UI
                 float x = content.anchoredPosition.x;
                 if (hidden <= 0f) return x < 0f ? 1f : 0f;
                 return -x / hidden;
-            }
-            set
-            {
-                if (content == null) return;
-                Vector2 p = content.anchoredPosition;
-                p.x = -value * Mathf.Max(HiddenSize().x, 0f);
-                content.anchoredPosition = p;
             }
         }
 

@@ -37,13 +37,9 @@ namespace UnityEngine.UI
         [Serializable]
         public class OnChangeEvent : UnityEvent<string> { }
 
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string> { }
-
         string content = "";
 
         public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public SubmitEvent onEndEdit = new SubmitEvent();
 
         // Setting a different text raises onValueChanged.
         public string text
@@ -65,39 +61,10 @@ namespace UnityEngine.UI
         public class SliderEvent : UnityEvent<float> { }
 
         float current;
-        float min;
-        float max = 1f;
 
         public SliderEvent onValueChanged = new SliderEvent();
 
-        public float minValue { get { return min; } set { min = value; Set(current, true); } }
-        public float maxValue { get { return max; } set { max = value; Set(current, true); } }
-
-        // Kept within minValue..maxValue; a change raises onValueChanged.
-        public float value { get { return current; } set { Set(value, true); } }
-
-        public void SetValueWithoutNotify(float input) { Set(input, false); }
-
-        void Set(float input, bool notify)
-        {
-            float next = Mathf.Clamp(input, min, max);
-            if (next == current) return;
-            current = next;
-            if (notify) onValueChanged.Invoke(current);
-        }
-    }
-
-    public class Scrollbar : Selectable
-    {
-        [Serializable]
-        public class ScrollEvent : UnityEvent<float> { }
-
-        float current;
-        float handleSize = 1f;
-
-        public ScrollEvent onValueChanged = new ScrollEvent();
-
-        // 0..1; a change raises onValueChanged.
+        // Kept within 0..1; a change raises onValueChanged.
         public float value
         {
             get { return current; }
@@ -109,6 +76,11 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(current);
             }
         }
+    }
+
+    public class Scrollbar : Selectable
+    {
+        float handleSize = 1f;
 
         // The handle's share of the track, 0..1. It starts full (nothing to scroll).
         public float size

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Events: the UnityAction delegates and UnityEvent with zero to two
-// arguments. Runtime listeners (AddListener) are called in the order they were added, after the
+// Stand-in for UnityEngine.Events: the UnityAction delegates and UnityEvent with zero or one
+// argument. Runtime listeners (AddListener) are called in the order they were added, after the
 // persistent calls a scene would hold (see AddPersistentListener).
 using System;
 using System.Collections.Generic;
@@ -12,8 +12,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     // A call set up in a scene: a target and the name of its public method.
     [Serializable]
@@ -41,8 +39,6 @@ namespace UnityEngine.Events
         }
 
         internal void Add(Delegate call) { if (call != null) listeners.Add(call); }
-
-        internal void Remove(Delegate call) { listeners.Remove(call); }
 
         // Persistent calls first, then a copy of the listeners, so a listener may add or remove
         // listeners while the event runs.
@@ -77,7 +73,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { Add(call); }
-        public void RemoveListener(UnityAction call) { Remove(call); }
 
         public void Invoke() { InvokeAll(new object[0], d => ((UnityAction)d)()); }
     }
@@ -86,17 +81,7 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
 
         public void Invoke(T0 arg0) { InvokeAll(new object[] { arg0 }, d => ((UnityAction<T0>)d)(arg0)); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { Remove(call); }
-
-        public void Invoke(T0 arg0, T1 arg1) { InvokeAll(new object[] { arg0, arg1 }, d => ((UnityAction<T0, T1>)d)(arg0, arg1)); }
     }
 }
