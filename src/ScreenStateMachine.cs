@@ -101,10 +101,7 @@ public class ScreenStateMachine : MonoSingleton<ScreenStateMachine>
         SetNewState(ScreenStates.GameMenu);
         ScreenController.Instance.OpenGameMenuPanel();
 
-        TopBarController.Instance.SetOpponentInfoActive(false);
-        TopBarController.Instance.SetBackButtonActive(false);
-        TopBarController.Instance.SetChatButtonActive(false);
-        TopBarController.Instance.SetShareButtonActive(true);
+        SetTopBar(false, false, false);
 
         MatchViewerUI.Instance.RefreshMatches();
         FBAdManager.Instance.HideCurrentAd();
@@ -115,10 +112,7 @@ public class ScreenStateMachine : MonoSingleton<ScreenStateMachine>
         SetNewState(ScreenStates.Gameboard);
         ScreenController.Instance.OpenGameboardPanel();
 
-        TopBarController.Instance.SetOpponentInfoActive(true);
-        TopBarController.Instance.SetBackButtonActive(true);
-        TopBarController.Instance.SetChatButtonActive(true);
-        TopBarController.Instance.SetShareButtonActive(true);
+        SetTopBar(true, true, true);
     }
 
     /// <summary>
@@ -130,10 +124,7 @@ public class ScreenStateMachine : MonoSingleton<ScreenStateMachine>
         SetNewState(ScreenStates.CandidateSelect);
         ScreenController.Instance.OpenCandidateSelectPanel();
 
-        TopBarController.Instance.SetOpponentInfoActive(true);
-        TopBarController.Instance.SetBackButtonActive(true);
-        TopBarController.Instance.SetChatButtonActive(false);
-        TopBarController.Instance.SetShareButtonActive(true);
+        SetTopBar(true, true, false);
     }
 
     /// <summary>
@@ -144,12 +135,20 @@ public class ScreenStateMachine : MonoSingleton<ScreenStateMachine>
         SetNewState(ScreenStates.GameResults);
         ScreenController.Instance.OpenGameResultsPanel();
 
-        TopBarController.Instance.SetOpponentInfoActive(true);
-        TopBarController.Instance.SetBackButtonActive(true);
-        TopBarController.Instance.SetChatButtonActive(false);
-        TopBarController.Instance.SetShareButtonActive(true);
+        SetTopBar(true, true, false);
 
         FBAdManager.Instance.DisplayBannerAd();
+    }
+
+    /// <summary>
+    /// Lays out the top bar as Settings does for its screen; sharing is offered on every screen.
+    /// </summary>
+    private void SetTopBar(bool opponentInfo, bool backButton, bool chatButton)
+    {
+        TopBarController.Instance.SetOpponentInfoActive(opponentInfo);
+        TopBarController.Instance.SetBackButtonActive(backButton);
+        TopBarController.Instance.SetChatButtonActive(chatButton);
+        TopBarController.Instance.SetShareButtonActive(true);
     }
 
     #endregion
