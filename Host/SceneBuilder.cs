@@ -164,15 +164,19 @@ public static class SceneBuilder
 	}
 
 	/// <summary>
-	/// The top bar's parts sit under topBar, so full screen hides them all; the chat modal holds
-	/// the event log and the chat input, whose scripts stay outside it and keep listening.
+	/// The top bar's parts sit under topBar, so full screen hides them all, and the badge goes with
+	/// its button; back and chat wait for the first screen. The chat modal holds the event log and
+	/// the chat input, whose scripts stay outside it and keep listening.
 	/// </summary>
 	static void BuildTopBarAndChat()
 	{
 		TopBarController bar = Add<TopBarController>(scene);
 		GameObject topBar = Part<GameObject>(bar, "topBar");
-		foreach (string part in new[] { "backButton", "divider", "chatButton", "chatBadgeText", "centerText", "shareButton" })
+		foreach (string part in new[] { "backButton", "divider", "chatButton", "centerText", "shareButton" })
 			Under(Part<Component>(bar, part), topBar);
+		Under(Part<Text>(bar, "chatBadgeText"), Part<GameObject>(bar, "chatButton"));
+		Part<GameObject>(bar, "backButton").SetActive(false);
+		Part<GameObject>(bar, "chatButton").SetActive(false);
 		GameObject opponent = new GameObject("opponentPicture");
 		Under(opponent.transform, topBar);
 		Under(Part<Image>(bar, "profilePic"), opponent);

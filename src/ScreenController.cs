@@ -21,6 +21,8 @@ public class ScreenController : MonoSingleton<ScreenController>
 	[SerializeField] private GameObject gameResultsPanel;
 	[SerializeField] private GameObject settingsPanel;
 
+	private GameObject shownPanel;
+
 	/// <summary>
 	/// Open modals, the most recent last.
 	/// </summary>
@@ -84,10 +86,20 @@ public class ScreenController : MonoSingleton<ScreenController>
 	}
 
 	/// <summary>
-	/// Opens the given panel and closes every other one; null closes them all.
+	/// Opens the given panel and closes every other one; null closes them all. Modals belong to
+	/// the screen they were opened over, so a new screen closes them.
 	/// </summary>
 	private void OpenPanel(GameObject panel)
 	{
+		if (panel != shownPanel)
+		{
+			shownPanel = panel;
+			while (openModals.Count > 0)
+			{
+				CloseCurrentModal();
+			}
+		}
+
 		GameObject[] panels = { gameMenuPanel, gameboardPanel, candidateSelectPanel, gameResultsPanel, settingsPanel };
 
 		foreach (GameObject p in panels)

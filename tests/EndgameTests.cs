@@ -59,6 +59,31 @@ public class EndgameTests
 		Assert.Equal(endState, (string)bo.Match(matchId)["endState"]);
 	}
 
+	[Fact]
+	public void AChatLogLeftOpenClosesWithTheBoard()
+	{
+		using var play = new Play();
+		var bo = new Opponent(play.Friend);
+		long matchId = play.StartedMatch(bo);
+		play.StartedMatch(new Opponent(play.OtherFriend));
+		play.SignIn();
+		play.OpenMatch();
+		play.Tap("chatButton");
+		bo.Chat(matchId, "Hi Ann");
+		play.See("chatBadgeText: 1");
+		bo.Guess(matchId, 3);
+		play.See("loserNameText: Bo");
+		Assert.DoesNotContain("chatSendButton", play.Screen);
+		play.Tap("finishButton");
+		play.Tap("backButton");
+		play.See("[button] inviteButton");
+		Assert.DoesNotContain("chatSendButton", play.Screen);
+		Assert.DoesNotContain("chatBadgeText", play.Screen);
+		play.TapRow("Cy");
+		play.See("centerText: Cy");
+		Assert.DoesNotContain("chatSendButton", play.Screen);
+	}
+
 	[Theory]
 	[InlineData("resign", "Forfeit this match?", "resigned")]
 	[InlineData("reject", "Reject this match invite?", "rejected")]
@@ -71,6 +96,10 @@ public class EndgameTests
 		if (option == "delete") bo.Send("POST", "/match/" + matchId + "/resign");
 		play.SignIn();
 		play.See("[Match Cell] Bo/friendName");
+		play.Scroll("[Match Cell] Bo/horizontalScrollbar", 0.5f);
+		play.See(prompt);
+		play.Answer("Cancel");
+		play.Wait(0.1f);
 		play.Scroll("[Match Cell] Bo/horizontalScrollbar", 0.5f);
 		play.See(prompt);
 		play.Answer("Ok");

@@ -50,6 +50,23 @@ public class MatchPlayTests
 	}
 
 	[Fact]
+	public void ASecondCarouselInOneSessionShowsItsCandidates()
+	{
+		using var play = new Play();
+		new Opponent(play.Friend).Invite(play.Me);
+		new Opponent(play.OtherFriend).Invite(play.Me);
+		play.SignIn();
+		play.TapRow();
+		Text centred = Play.Find<Text>("CharSelectUI/friendName");
+		play.Until(() => centred.text.Length > 0, "the first carousel");
+		play.Scroll("CandidateSelectViewController/myScroller", 2000);
+		play.Wait(1);
+		play.Tap("backButton");
+		play.TapRow("Cy");
+		play.Until(() => centred.text.Length > 0 && play.Screen.Contains("[button] selectButton"), "the second carousel");
+	}
+
+	[Fact]
 	public void TilesTurnedDownAreSentAndTurnedDownAgainOnReentry()
 	{
 		using var play = new Play();
@@ -112,6 +129,12 @@ public class MatchPlayTests
 		Assert.Contains("[button] askQuestionTabButton", play.Screen);
 		Assert.DoesNotContain("AnswerThemModalManager/modal", play.Screen);
 		play.Until(() => (string)bo.Match(matchId)["mostRecentQuestion"]["answer"] == "yes", "the answer on the server");
+		play.Tap("chatButton");
+		play.Type("chatInput", "Hi Bo");
+		play.Tap("chatSendButton");
+		play.See("[User Event Cell] /eventText: Hi Bo");
+		play.Wait(1);
+		Assert.Contains("[User Event Cell] /eventText: Hi Bo", play.Screen);
 	}
 
 	[Fact]

@@ -105,6 +105,16 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void BelowTheMinimumVersionTheTopBarOffersNoWayIn()
+	{
+		using var play = new Play("MIN_VERSION=2.0.0");
+		play.See("You must get the latest");
+		play.Answer("Ok");
+		Assert.DoesNotContain("[button] backButton", play.Screen);
+		Assert.DoesNotContain("[button] chatButton", play.Screen);
+	}
+
+	[Fact]
 	public void ServerErrorStatusesPromptTheirMessages()
 	{
 		using var play = new Play();

@@ -96,16 +96,16 @@ namespace UnityEngine
             field.text = text;
         }
 
-        // Slider: value. Scrollbar: size. ScrollRect: the content's anchoredPosition (vertical:
-        // y = position; horizontal: x = -position) between the drag handlers' begin and end,
-        // then onValueChanged.
+        // Slider: value. Scrollbar: size, for one frame (a whole swipe). ScrollRect: the content's
+        // anchoredPosition (vertical: y = position; horizontal: x = -position) between the drag
+        // handlers' begin and end, then onValueChanged.
         public static void Scroll(string name, float position)
         {
             GameObject go = Require(name);
             Slider slider = go.GetComponent<Slider>();
             if (slider != null) { slider.value = position; return; }
             Scrollbar bar = go.GetComponent<Scrollbar>();
-            if (bar != null) { bar.size = position; return; }
+            if (bar != null) { bar.Swipe(position); return; }
             ScrollRect rect = go.GetComponent<ScrollRect>();
             if (rect == null || rect.content == null)
                 throw new InvalidOperationException("Nothing to scroll on '" + name + "'");

@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.UI.ScrollRect: the content's anchoredPosition is the scroll position.
 // Vertical: y = 0 shows the top (normalized 1); scrolling down raises y. Horizontal: x = 0 shows
 // the left edge (normalized 0); scrolling right lowers x. No dragging or inertia is simulated:
-// as in the engine, onValueChanged is raised in LateUpdate whenever the content has moved.
+// as in the engine, onValueChanged is raised in LateUpdate whenever the content has moved or the
+// view or the content has changed size.
 using System;
 using UnityEngine.Events;
 
@@ -19,7 +20,7 @@ namespace UnityEngine.UI
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
 
         RectTransform seenContent;
-        Vector2 seenPosition;
+        Vector2 seenPosition, seenViewSize, seenContentSize;
 
         public Vector2 normalizedPosition
         {
@@ -60,25 +61,31 @@ namespace UnityEngine.UI
         // How much of the content does not fit in the view.
         Vector2 HiddenSize()
         {
+            return content.rect.size - ViewSize();
+        }
+
+        Vector2 ViewSize()
+        {
             RectTransform view = viewport != null ? viewport : transform as RectTransform;
-            Vector2 viewSize = view != null ? view.rect.size : Vector2.zero;
-            return content.rect.size - viewSize;
+            return view != null ? view.rect.size : Vector2.zero;
         }
 
         protected virtual void LateUpdate()
         {
             if (content == null) return;
-            Vector2 now = content.anchoredPosition;
-            bool moved = seenContent == content && now != seenPosition;
+            bool changed = seenContent == content && (content.anchoredPosition != seenPosition ||
+                ViewSize() != seenViewSize || content.rect.size != seenContentSize);
             MarkSeen();
-            if (moved) onValueChanged.Invoke(normalizedPosition);
+            if (changed) onValueChanged.Invoke(normalizedPosition);
         }
 
-        // Remembers the current position, so LateUpdate does not report it again.
+        // Remembers the current position and sizes, so LateUpdate does not report them again.
         internal void MarkSeen()
         {
             seenContent = content;
             seenPosition = content != null ? content.anchoredPosition : Vector2.zero;
+            seenViewSize = ViewSize();
+            seenContentSize = content != null ? content.rect.size : Vector2.zero;
         }
     }
 }

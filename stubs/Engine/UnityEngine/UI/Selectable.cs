@@ -81,12 +81,27 @@ namespace UnityEngine.UI
     public class Scrollbar : Selectable
     {
         float handleSize = 1f;
+        bool swiped;
 
         // The handle's share of the track, 0..1. It starts full (nothing to scroll).
         public float size
         {
             get { return handleSize; }
             set { handleSize = Mathf.Clamp01(value); }
+        }
+
+        // A whole swipe: the size holds for one frame's Update, then the finger lets go and the
+        // row springs back to full size.
+        internal void Swipe(float to)
+        {
+            size = to;
+            swiped = true;
+        }
+
+        void LateUpdate()
+        {
+            if (swiped) size = 1f;
+            swiped = false;
         }
     }
 }
