@@ -177,6 +177,8 @@ public class MatchPlayTests
 		bo.Chat(matchId, "Hi Ann");
 		play.See("[Opp Event Cell] /eventText: Hi Ann");
 		play.See("chatBadgeText: 1");
+		play.Wait(1);
+		Assert.Contains("[User Event Cell] /eventText: Hello Bo", play.Screen);
 		play.Tap("chatButton");
 		Assert.DoesNotContain("chatBadgeText", play.Screen);
 		cy.Chat(otherId, "Are you there?");
