@@ -110,6 +110,7 @@ public class RuleTests
 		using var play = new Play("MIN_VERSION=2.0.0");
 		play.See("You must get the latest");
 		play.Answer("Ok");
+		play.Tap("settingsButton");
 		Assert.DoesNotContain("[button] backButton", play.Screen);
 		Assert.DoesNotContain("[button] chatButton", play.Screen);
 	}

@@ -27,7 +27,7 @@ namespace UnityEngine
             return found.FirstOrDefault(go => !IsHidden(go)) ?? found.FirstOrDefault();
         }
 
-        // Presses the object's Button when it is interactable; without a Button, its
+        // Presses the object's Button when it is shown and interactable; without a Button, its
         // IPointerClickHandler components get a click.
         public static void Tap(string name)
         {
@@ -35,9 +35,9 @@ namespace UnityEngine
             Button button = go.GetComponent<Button>();
             if (button != null)
             {
-                if (!button.isActiveAndEnabled || !button.IsInteractable())
+                if (!button.isActiveAndEnabled || !button.IsInteractable() || IsHidden(go))
                 {
-                    Console.WriteLine("Tap ignored: " + name + " is not interactable");
+                    Console.WriteLine("Tap ignored: " + name + " is not shown or not interactable");
                     return;
                 }
                 button.onClick.Invoke();
