@@ -51,11 +51,20 @@ public class CandidateSelectViewController : MonoSingleton<CandidateSelectViewCo
         selectButton.onClick.AddListener(OnClickSelect);
     }
 
+    void OnDestroy()
+    {
+        SecretFriendCellView.PointerDown -= OnPointerDown;
+    }
+
     public void LoadData(List<SecretFriendData> charSelectCellViews)
     {
         _data.Clear();
         _data.AddRange(charSelectCellViews);
         myScroller.ReloadData();
+        if (_data.Count == 0)
+        {
+            return;
+        }
         
         // Integer division happens before the cast, so Floor has nothing left to round: 7 items
         // give 3, 6 items give 3.
@@ -191,13 +200,13 @@ public class CandidateSelectViewController : MonoSingleton<CandidateSelectViewCo
                 float scale = 1f - Math.Abs(centerSize - leftMarginalZone) / windowSize * minTileScale;
                 cellTrans.localScale = Vector3.one * scale;
             }
-            else if (cellTrans.localPosition.x > leftMarginalZone && cellTrans.position.x < rightMarginalZone)
+            else if (cellTrans.position.x > leftMarginalZone && cellTrans.position.x < rightMarginalZone)
             {
                 // Inside the zones the scale falls off linearly from 1 at the centre.
                 float scale = 1f - Math.Abs(centerSize - cellTrans.position.x) / windowSize * minTileScale;
                 cellTrans.localScale = Vector3.one * scale;
             }
-            else if (cellTrans.localPosition.x >= rightMarginalZone)
+            else if (cellTrans.position.x >= rightMarginalZone)
             {
                 float scale = 1f - Math.Abs(centerSize - rightMarginalZone) / windowSize * minTileScale;
                 cellTrans.localScale = Vector3.one * scale;

@@ -47,6 +47,15 @@ public class EventViewController : MonoSingleton<EventViewController>, IEnhanced
         GuessFriendsAPI.UserSentGuess += OnUserSentGuess;
     }
 
+    private void OnDestroy()
+    {
+        FirebaseNotificationHandler.OpponentSentChat -= OnOpponentSentChat;
+        GuessFriendsAPI.UserSentChat -= OnUserSentChat;
+        GuessFriendsAPI.UserSentAnswer -= OnUserSentAnswer;
+        GuessFriendsAPI.UserSentQuestion -= OnUserSentQuestion;
+        GuessFriendsAPI.UserSentGuess -= OnUserSentGuess;
+    }
+
     private void LateUpdate()
     {
         if (_reloadScrollerFrameCountLeft != -1)
@@ -92,11 +101,11 @@ public class EventViewController : MonoSingleton<EventViewController>, IEnhanced
     
     private void OnOpponentSentChat(long matchId, string msg)
     {
-        // Keeps only the text between the first and last double quote. With no quotes, both
-        // indexes are -1, Substring gets a length of -1 and throws.
+        // Keeps only the text between the first and last double quote; without two quotes the
+        // whole text is kept.
         var quoteitiPoint = msg.IndexOf('"');
         var lastQuote = msg.LastIndexOf("\"");
-        var sanitizedMsg = msg.Substring(quoteitiPoint + 1,((lastQuote - quoteitiPoint) - 1));
+        var sanitizedMsg = lastQuote > quoteitiPoint ? msg.Substring(quoteitiPoint + 1,((lastQuote - quoteitiPoint) - 1)) : msg;
         if(matchId.Equals(MonoSingleton<MatchStateMachine>.Instance.Match.id))
         {
             MonoSingleton<Logger>.Instance.Log(_logClass, "OnOpponentSentChat# triggered.");
@@ -153,10 +162,10 @@ public class EventViewController : MonoSingleton<EventViewController>, IEnhanced
         // An unbounded height lets the scroller create every cell at once, so each one lays out
         // its text and records cellSize before the original height is restored.
         scrollerRecTransform.sizeDelta = new Vector2(originalSizeDelta.x, float.MaxValue);
+        _reloadScrollerFrameCountLeft = 1;
         myScroller.ReloadData();
 
         scrollerRecTransform.sizeDelta = originalSizeDelta;
-        _reloadScrollerFrameCountLeft = 1;
         MonoSingleton<ChatLogLoadingController>.Instance.ClosePanel();
     }
 
@@ -172,10 +181,10 @@ public class EventViewController : MonoSingleton<EventViewController>, IEnhanced
         RectTransform scrollerRecTransform = myScroller.GetComponent<RectTransform>();
         var originalSizeDelta = scrollerRecTransform.sizeDelta;
         scrollerRecTransform.sizeDelta = new Vector2(originalSizeDelta.x, float.MaxValue);
+        _reloadScrollerFrameCountLeft = 1;
         myScroller.ReloadData();
 
         scrollerRecTransform.sizeDelta = originalSizeDelta;
-        _reloadScrollerFrameCountLeft = 1;
         MonoSingleton<ChatLogLoadingController>.Instance.ClosePanel();
     }
     

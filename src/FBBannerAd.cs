@@ -160,6 +160,8 @@ public class FBBannerAd : MonoBehaviour
         // WaitForSeconds uses scaled time, so with Time.timeScale at 0 the retry never fires.
         yield return new WaitForSeconds(waitDelay);
         isRetrying = false;
+        // This retry is over, so there is nothing left to cancel.
+        coroutine = null;
         LoadBanner();
     }
 }

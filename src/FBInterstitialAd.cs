@@ -157,6 +157,8 @@ public class FBInterstitialAd : MonoBehaviour
         // WaitForSeconds uses scaled time, so with Time.timeScale at 0 the retry never fires.
         yield return new WaitForSeconds(waitDelay);
         isRetrying = false;
+        // This retry is over, so there is nothing left to cancel.
+        coroutine = null;
         LoadInterstitial();
     }
 }

@@ -398,7 +398,7 @@ public class GuessFriendsAPI : MonoSingleton<GuessFriendsAPI>
 		headers.Add("X-HTTP-Method-Override", "PATCH");
 
 		string url = gf_base_api_url + "/match/" + matchId + "/event/" + eventId;
-		Logger.Instance.Log(logClass, "JsonUtility.ToJson(eReqNode).ToCharArray(): " + JsonUtility.ToJson(eReqNode).ToCharArray());
+		Logger.Instance.Log(logClass, "JsonUtility.ToJson(eReqNode): " + JsonUtility.ToJson(eReqNode));
 		try
 		{
 			byte[] post = System.Text.Encoding.ASCII.GetBytes(JsonUtility.ToJson(eReqNode).ToCharArray());

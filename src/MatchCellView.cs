@@ -61,7 +61,10 @@ public class MatchCellView : MatchBaseCellView {
       FacebookDelegate<IGraphResult> callback = delegate(IGraphResult result) {
         FBJSONResponse.BasicInvFriendsInfo basicInfo =
             FBJSONResponse.BasicInvFriendsInfo.CreateFromJSON(result.RawResult);
-        SetFriendName(basicInfo.data.name);
+        // The cell may show another match by the time the name arrives.
+        if (this.match.id.Equals(match.id)) {
+          SetFriendName(basicInfo.data.name);
+        }
       };
 
       GraphAPI.Instance.GetFBFriendName(match.fbRecipientID, callback);

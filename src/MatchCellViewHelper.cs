@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.Events;
 
 public class MatchCellViewHelper {
-    private static string logClass;
+    private static string logClass = typeof(MatchCellViewHelper).Name;
     void Start()
     {
         logClass = GetType().Name;

@@ -27,8 +27,9 @@ public class OppChatCellView : EventBaseCellView {
     SelectEventIcon(_rowData);
 
     {
-      // Height is taken from the text rect as currently laid out. Padding is added only when the
-      // text has height, e.g. 40 with top 10 and bottom 10 gives 60, while 0 stays 0.
+      // Height is taken from the text rect once it is laid out for the new text. Padding is added
+      // only when the text has height, e.g. 40 with top 10 and bottom 10 gives 60, while 0 stays 0.
+      LayoutRebuilder.ForceRebuildLayoutImmediate(textRectTransform);
       float height = textRectTransform.sizeDelta.y;
       if (height > 0) {
         height += textBuffer.top + textBuffer.bottom;

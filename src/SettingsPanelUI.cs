@@ -1,4 +1,5 @@
 using System;
+using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -57,8 +58,15 @@ public class SettingsPanelUI : MonoBehaviour
 		musicVolumeSlider.value = PlayerPrefs.GetFloat("musicVolume");
 		sfxVolumeSlider.value = PlayerPrefs.GetFloat("sfxVolume");
 
-		// The panel starts in the signed-out look, and FBLoggedIn switches it once a login fires.
-		OnFacebookLoggedOut();
+		// The panel starts in the look of the current sign-in, and the login events switch it later.
+		if (FB.IsLoggedIn)
+		{
+			OnFacebookLoggedIn();
+		}
+		else
+		{
+			OnFacebookLoggedOut();
+		}
 	}
 
 	void OnEnable()

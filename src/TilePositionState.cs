@@ -199,8 +199,8 @@ public class TilePositionState : MonoSingleton<TilePositionState> {
         if (isCoroutineRunning)
             return;
 
-        // Seeds from the creator's mask even when the user is the invitee.
-        priorUserMaskVal = currentMatch.creatorBoardMask;
+        // Seeds from the user's own side of the board masks.
+        priorUserMaskVal = MatchStateMachine.IsUserMatchCreator(currentMatch) ? currentMatch.creatorBoardMask : currentMatch.challengerBoardMask;
 
         pollingCoroutine = StartCoroutine(PollTileLocation());
     }

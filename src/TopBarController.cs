@@ -200,6 +200,12 @@ public class TopBarController : MonoSingleton<TopBarController> {
         "createChooser", intentObject, "Share Via");
 
     currentActivity.Call("startActivity", chooser);
+
+    chooser.Dispose();
+    currentActivity.Dispose();
+    unity.Dispose();
+    intentObject.Dispose();
+    intentClass.Dispose();
   }
 
   /// <summary>

@@ -37,6 +37,11 @@ public class TutorialViewController : MonoSingleton<TutorialViewController>, IEn
         TutorialCellView.PointerDown += OnPointerDown;
     }
 
+    void OnDestroy()
+    {
+        TutorialCellView.PointerDown -= OnPointerDown;
+    }
+
     void InitTutorialCells()
     {
         List<TutorialData> cellColl = new List<TutorialData>();

@@ -30,8 +30,9 @@ public class UserChatCellView : EventBaseCellView
 		eventText.text = DetermineEventText(_rowData);
 		SelectEventIcon(_rowData);
 		
-		// Height comes from the text rect after the text is set; padding is added only when the
-		// text has height, so an empty row stays at zero.
+		// Height comes from the text rect once it is laid out for the new text; padding is added
+		// only when the text has height, so an empty row stays at zero.
+		LayoutRebuilder.ForceRebuildLayoutImmediate(textRectTransform);
 		float height = textRectTransform.sizeDelta.y;
 		if (height > 0)
 		{

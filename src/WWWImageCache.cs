@@ -128,10 +128,12 @@ public class WWWImageCache : MonoSingleton<WWWImageCache>
 		{
 			MonoSingleton<Logger>.Instance.LogWarning (logClass, "WWW ERROR " + www.error);
 			File.Delete( filePath );
+			Destroy(downloadedTexture);
 			downloadedTexture = null;
 
 		}
 
+        www.Dispose();
         OnComplete.Invoke (downloadedTexture);
 	}
 }

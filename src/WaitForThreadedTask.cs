@@ -10,8 +10,11 @@ internal class WaitForThreadedTask : CustomYieldInstruction {
 		isRunning = true;
 		// Starts at construction on a worker thread, so the task must not call Unity APIs.
 		Thread th = new Thread(() => {
-			task();
-			isRunning = false;
+			try {
+				task();
+			} finally {
+				isRunning = false;
+			}
 		});
 		th.Priority = priority;
 		th.Start();

@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.UI.Graphic, Image, RawImage and Text: plain holders of what is drawn
-// (colour, sprite, texture, text). Nothing is rendered; SceneInput.ScreenText reads the texts.
+// Stand-in for UnityEngine.UI.Graphic, Image, RawImage, Text and LayoutRebuilder: plain holders of
+// what is drawn (colour, sprite, texture, text). Nothing is rendered or laid out; SceneInput.ScreenText
+// reads the texts.
 namespace UnityEngine.UI
 {
     public class Graphic : MonoBehaviour
@@ -39,6 +40,14 @@ namespace UnityEngine.UI
         {
             get { return content; }
             set { content = value ?? ""; }
+        }
+    }
+
+    public static class LayoutRebuilder
+    {
+        // Text is not measured here, so a rect keeps the size the scene gave it.
+        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
+        {
         }
     }
 }
