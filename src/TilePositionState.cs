@@ -36,6 +36,11 @@ public class TilePositionState : MonoSingleton<TilePositionState> {
         RegisterEvents();
     }
 
+    private void OnDestroy()
+    {
+        UnregisterEvents();
+    }
+
     void RegisterEvents()
     {
         // Showing the game menu stops polling, after one last upload.

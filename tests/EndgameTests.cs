@@ -166,6 +166,19 @@ public class EndgameTests
 	}
 
 	[Fact]
+	public void ASettingsPanelFirstShownAfterSignInShowsThePlayer()
+	{
+		using var play = new Play();
+		GameObject panel = Any<SettingsPanelUI>("SettingsPanelUI").gameObject;
+		panel.SetActive(false);
+		play.SignIn();
+		panel.SetActive(true);
+		play.Tap("settingsButton");
+		play.See("logoutButton/label: sign out");
+		Assert.Contains("userName: Ann", play.Screen);
+	}
+
+	[Fact]
 	public void TutorialCoversTheFirstMatchOnce()
 	{
 		using var play = new Play();
@@ -225,6 +238,34 @@ public class EndgameTests
 			Assert.Equal(3, printed.Text.Split('\n').Count(line => line.StartsWith("[FB" + ad + "Ad_RetryLoad" + ad + "] Retry Count = ")));
 		Assert.Contains("interstitial_ad_failed (placement_id=" + GFConstants.AudienceNetworkAds.ingamequestion_interstitial_ad_placement_id + ")", printed.Text);
 		Assert.Contains("banner_ad_failed (placement_id=" + GFConstants.AudienceNetworkAds.endofgame_banner_ad_placement_id + ")", printed.Text);
+	}
+
+	[Fact]
+	public void AdsLoadedOnARetryAreNotTrackedAsFailed()
+	{
+		using var printed = new Printed();
+		using var play = new Play("UNITY_PLATFORM=Android", "ADS_NO_FILL=1");
+		var bo = new Opponent(play.Friend);
+		long matchId = MatchOnPlayersTurn(play, bo);
+		play.SignIn();
+		play.OpenMatch();
+		play.Tap("askQuestionTabButton");
+		play.Type("keyboard", "Is it a girl?");
+		play.Answer("Ask This Question!");
+		play.Until(() => printed.Text.Contains("Retry Count = 1"), "the interstitial retried");
+		Environment.SetEnvironmentVariable("ADS_NO_FILL", null);
+		play.Until(() => printed.Text.Contains("Interstitial ad closed."), "the interstitial shown and closed");
+		Environment.SetEnvironmentVariable("ADS_NO_FILL", "1");
+		bo.Guess(matchId, 3);
+		play.Until(() => printed.Text.Contains("[FBBannerAd_RetryLoadBanner] Retry Count = 1"), "the banner retried");
+		Environment.SetEnvironmentVariable("ADS_NO_FILL", null);
+		play.Until(() => printed.Text.Contains("Banner ad view loaded."), "the banner loaded");
+		play.See("[button] finishButton");
+		play.Tap("finishButton");
+		play.Tap("backButton");
+		play.See("[button] inviteButton");
+		play.Wait(0.1f);
+		Assert.DoesNotContain("_ad_failed", printed.Text);
 	}
 
 	[Fact]

@@ -38,6 +38,9 @@ public class MatchPlayTests
 		Text centred = Play.Find<Text>("CharSelectUI/friendName");
 		play.Until(() => centred.text.Length > 0, "the centred candidate's name");
 		string first = centred.text;
+		play.Scroll("CandidateSelectViewController/myScroller", -500);
+		Transform firstTile = SceneInput.Find("[Match Cell] " + (string)bo.Candidates(matchId)[0]["name"]).transform;
+		Assert.True(firstTile.localScale.x > 0.9f, "the first tile, near the centre, scaled " + firstTile.localScale.x);
 		play.Scroll("CandidateSelectViewController/myScroller", 2000);
 		play.Until(() => centred.text != first, "another candidate's name");
 		string chosen = centred.text;
@@ -64,6 +67,16 @@ public class MatchPlayTests
 		play.Tap("backButton");
 		play.TapRow("Cy");
 		play.Until(() => centred.text.Length > 0 && play.Screen.Contains("[button] selectButton"), "the second carousel");
+	}
+
+	[Fact]
+	public void AMatchWithNoCandidatesOpensAnEmptyCarousel()
+	{
+		using var play = new Play();
+		play.SignIn();
+		CharSelectUI.Instance.PopulateList("{\"data\":[]}");
+		play.Wait(0.1f);
+		Assert.Contains("[button] selectButton", play.Screen);
 	}
 
 	[Fact]

@@ -61,8 +61,7 @@ public sealed class Play : IDisposable
 	public void Start()
 	{
 		EngineLoop.Reset();
-		// Scripts that never unsubscribe (as the engine's scene unload would drop them) leave
-		// handlers on static events; a new scene starts without them.
+		// A new start of the app, as a new process, begins with no handlers on the static events.
 		foreach (Type type in typeof(GraphAPI).Assembly.GetTypes())
 			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 				if (typeof(Delegate).IsAssignableFrom(field.FieldType) && !field.IsInitOnly) field.SetValue(null, null);

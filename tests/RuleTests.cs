@@ -161,6 +161,16 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void AChatPushWithoutQuotedTextStillPromptsAReply()
+	{
+		using var play = new Play();
+		play.SignIn();
+		FirebaseUnity.Instance.OnMessageReceived(null, Push("match", "6", "type", "chat", "alert", "Bo sent you a message"));
+		play.See("messageText: Bo sent you a message");
+		play.See("label: Reply!");
+	}
+
+	[Fact]
 	public void BoardMaskTurnsDownItsTilesAndIsSentBackFromThem()
 	{
 		using var play = SignedInSession();
@@ -196,6 +206,18 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void ARowReusedBeforeItsFriendNameArrivesKeepsItsOwnName()
+	{
+		using var play = SignedInSession();
+		play.Wait(0.05f);
+		MatchViewerUI.Instance.PopulateMatches(new JObject { ["data"] = new JArray(ListedMatch(6, "invited", "", play.Friend)) }.ToString());
+		MatchViewerUI.Instance.PopulateMatches(new JObject { ["data"] = new JArray(ListedMatch(7, "yourTurn", "Yul")) }.ToString());
+		UnityEngine.UI.Text name = Play.Find<UnityEngine.UI.Text>("[Match Cell] Yul/friendName");
+		play.Wait(0.1f);
+		Assert.Equal("Yul", name.text);
+	}
+
+	[Fact]
 	public void EventLogPicksTheCellForEachKindOfEvent()
 	{
 		using var play = SignedInSession();
@@ -210,6 +232,7 @@ public class RuleTests
 		});
 		Assert.Equal(new[] { typeof(OppQuestionCellView), typeof(UserChatCellView), typeof(UserQuestionCellView), typeof(OppChatCellView) },
 			Rows(EventViewController.Instance.myScroller).Select(row => row.GetType()));
+		Assert.All(Rows(EventViewController.Instance.myScroller), row => Assert.Equal(GFConstants.min_cell_size, ((RectTransform)row.transform).sizeDelta.y));
 	}
 
 	[Theory]
