@@ -93,8 +93,8 @@ public class TilePositionState : MonoSingleton<TilePositionState> {
 
     int GetCandidatesCount()
     {
-        //Returns minValue between CandidatesList.Count and maxCandidateValue.
-        return Math.Min(MatchStateMachine.Instance.CandidatesList.Count, GFConstants.maxCandidates); 
+        //Returns minValue between CandidatesList.Count and maxCandidateValue; none while another match is being selected.
+        return MatchStateMachine.Instance.CandidatesList == null ? 0 : Math.Min(MatchStateMachine.Instance.CandidatesList.Count, GFConstants.maxCandidates); 
     }
 
     string ConvertValToBinaryString(long val, int strLength)

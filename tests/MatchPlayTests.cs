@@ -104,6 +104,31 @@ public class MatchPlayTests
 	}
 
 	[Fact]
+	public void TilesAreStillSentInAMatchOpenedFromAnotherBoard()
+	{
+		using var play = new Play();
+		play.StartedMatch(new Opponent(play.Friend));
+		var cy = new Opponent(play.OtherFriend);
+		long matchId = (long)cy.Invite(play.Me)["id"];
+		cy.Choose(matchId, 0);
+		play.SignIn();
+		play.OpenMatch();
+		play.See("centerText: Bo");
+		var me = new Opponent(play.Me);
+		play.Until(() => ((string)me.Send("PATCH", "/user", new JObject())["pushToken"]).Length > 0, "the push token on the server");
+		cy.Chat(matchId, "Join me");
+		play.Answer("Reply!");
+		play.See("[button] selectButton");
+		play.Wait(4);
+		play.Tap("selectButton");
+		play.Answer("Yes");
+		play.See("centerText: Cy");
+		play.Wait(2);
+		play.Call("Tile 3", "OnTileTapped");
+		play.Until(() => (long)cy.Match(matchId)["challengerBoardMask"] == 1 << 16, "the board mask on the server");
+	}
+
+	[Fact]
 	public void AskingAQuestionSendsItAndWaitsForTheOpponent()
 	{
 		using var play = new Play();
