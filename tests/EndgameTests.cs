@@ -121,8 +121,7 @@ public class EndgameTests
 		var bo = new Opponent(play.Friend);
 		long matchId = type == "invite" ? 0 : type == "silent" ? (long)bo.Invite(play.Me)["id"] : play.StartedMatch(bo);
 		play.SignIn();
-		var me = new Opponent(play.Me);
-		play.Until(() => ((string)me.Send("PATCH", "/user", new JObject())["pushToken"]).Length > 0, "the push token on the server");
+		play.PushTokenSent();
 		if (type == "invite") bo.Invite(play.Me);
 		else if (type == "silent") bo.Choose(matchId, 0);
 		else if (type == "question") bo.Ask(matchId, "Is it a girl?");
@@ -224,12 +223,7 @@ public class EndgameTests
 		using var printed = new Printed();
 		using var play = new Play("UNITY_PLATFORM=Android", "ADS_NO_FILL=1");
 		var bo = new Opponent(play.Friend);
-		long matchId = MatchOnPlayersTurn(play, bo);
-		play.SignIn();
-		play.OpenMatch();
-		play.Tap("askQuestionTabButton");
-		play.Type("keyboard", "Is it a girl?");
-		play.Answer("Ask This Question!");
+		long matchId = AskedOnPlayersTurn(play, bo);
 		play.Until(() => printed.Text.Contains("interstitial_ad_failed"), "the interstitial given up");
 		bo.Guess(matchId, 3);
 		play.Until(() => printed.Text.Contains("banner_ad_failed"), "the results banner given up");
@@ -246,12 +240,7 @@ public class EndgameTests
 		using var printed = new Printed();
 		using var play = new Play("UNITY_PLATFORM=Android", "ADS_NO_FILL=1");
 		var bo = new Opponent(play.Friend);
-		long matchId = MatchOnPlayersTurn(play, bo);
-		play.SignIn();
-		play.OpenMatch();
-		play.Tap("askQuestionTabButton");
-		play.Type("keyboard", "Is it a girl?");
-		play.Answer("Ask This Question!");
+		long matchId = AskedOnPlayersTurn(play, bo);
 		play.Until(() => printed.Text.Contains("Retry Count = 1"), "the interstitial retried");
 		Environment.SetEnvironmentVariable("ADS_NO_FILL", null);
 		play.Until(() => printed.Text.Contains("Interstitial ad closed."), "the interstitial shown and closed");
@@ -314,6 +303,20 @@ public class EndgameTests
 	{
 		long matchId = play.StartedMatch(bo);
 		new Opponent(play.Me).Reply(matchId, (long)bo.Ask(matchId, "Is it a boy?")["id"], "no");
+		return matchId;
+	}
+
+	/// <summary>
+	/// The player opens the match of MatchOnPlayersTurn and asks "Is it a girl?" on the touch keyboard.
+	/// </summary>
+	static long AskedOnPlayersTurn(Play play, Opponent bo)
+	{
+		long matchId = MatchOnPlayersTurn(play, bo);
+		play.SignIn();
+		play.OpenMatch();
+		play.Tap("askQuestionTabButton");
+		play.Type("keyboard", "Is it a girl?");
+		play.Answer("Ask This Question!");
 		return matchId;
 	}
 

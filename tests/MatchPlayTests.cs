@@ -114,8 +114,7 @@ public class MatchPlayTests
 		play.SignIn();
 		play.OpenMatch();
 		play.See("centerText: Bo");
-		var me = new Opponent(play.Me);
-		play.Until(() => ((string)me.Send("PATCH", "/user", new JObject())["pushToken"]).Length > 0, "the push token on the server");
+		play.PushTokenSent();
 		cy.Chat(matchId, "Join me");
 		play.Answer("Reply!");
 		play.See("[button] selectButton");

@@ -115,6 +115,15 @@ public sealed class Play : IDisposable
 
 	public void SignIn() => See("[button] inviteButton");
 
+	/// <summary>
+	/// Runs frames until the server holds this player's push token, so pushes reach the game.
+	/// </summary>
+	public void PushTokenSent()
+	{
+		var me = new Opponent(Me);
+		Until(() => ((string)me.Send("PATCH", "/user", new JObject())["pushToken"]).Length > 0, "the push token on the server");
+	}
+
 	#endregion
 
 	#region Player input
