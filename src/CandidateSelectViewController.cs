@@ -278,11 +278,11 @@ public class CandidateSelectViewController : MonoSingleton<CandidateSelectViewCo
     private int GetCenterCellDataIndex(EnhancedScroller scroller)
     {
         var startPos = scroller.ScrollPosition;
-        var zero = startPos + (scroller.ScrollRectSize / 2);
-        var cell = scroller.GetCellViewIndexAtPosition(zero);
+        var centerPos = startPos + (scroller.ScrollRectSize / 2);
+        var cellIndex = scroller.GetCellViewIndexAtPosition(centerPos);
         // The modulo maps the cell index back to a data index when the scroller loops and has more
         // cells than data.
-        var identifyIndex = cell % scroller.NumberOfCells;
+        var identifyIndex = cellIndex % scroller.NumberOfCells;
         return identifyIndex;
     }
     #endregion

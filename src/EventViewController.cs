@@ -103,9 +103,9 @@ public class EventViewController : MonoSingleton<EventViewController>, IEnhanced
     {
         // Keeps only the text between the first and last double quote; without two quotes the
         // whole text is kept.
-        var quoteitiPoint = msg.IndexOf('"');
+        var firstQuote = msg.IndexOf('"');
         var lastQuote = msg.LastIndexOf("\"");
-        var sanitizedMsg = lastQuote > quoteitiPoint ? msg.Substring(quoteitiPoint + 1,((lastQuote - quoteitiPoint) - 1)) : msg;
+        var sanitizedMsg = lastQuote > firstQuote ? msg.Substring(firstQuote + 1,((lastQuote - firstQuote) - 1)) : msg;
         if(matchId.Equals(MonoSingleton<MatchStateMachine>.Instance.Match.id))
         {
             MonoSingleton<Logger>.Instance.Log(_logClass, "OnOpponentSentChat# triggered.");

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 
 /**
- * GFJSONNode.cs
+ * GFNode.cs
  * 
  * A helper script to parse our data from JSON
  */

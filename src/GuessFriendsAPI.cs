@@ -207,19 +207,19 @@ public class GuessFriendsAPI : MonoSingleton<GuessFriendsAPI>
 		GET(url, headers, onComplete, OnComplete);
 	}
 
-	public void FetchMatchesAPICall(string fbRquestID, string endState, UnityAction<string> onCallbackComplete)
+	public void FetchMatchesAPICall(string fbRequestID, string endState, UnityAction<string> onCallbackComplete)
 	{
 		LoadingSpinnerManager.Instance.ShowLoadingScreen("Getting Matches...");
 		Logger.Instance.Log(logClass, "FetchMatchesAPICall#  called");
 		JsonStrCallback onComplete = FetchMatchesJSON;
 
 		string url = gf_base_api_url + "/match";
-		// Each parameter is prefixed with '&', even the first. For example, fbRquestID "12" and
+		// Each parameter is prefixed with '&', even the first. For example, fbRequestID "12" and
 		// state "ended" give "/match?&fbRquestID=12&state=ended".
-		if (fbRquestID != null || endState != null)
+		if (fbRequestID != null || endState != null)
 		{
 			url += "?";
-			url += fbRquestID != null ? "&fbRquestID=" + fbRquestID : string.Empty;
+			url += fbRequestID != null ? "&fbRquestID=" + fbRequestID : string.Empty;
 			url += endState != null ? "&state=" + endState : string.Empty;
 		}
 

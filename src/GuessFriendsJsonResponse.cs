@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 
 /**
- * GFJSONResponse.cs
+ * GuessFriendsJsonResponse.cs
  * 
  * A helper container class for JSON converted to our structs
  */

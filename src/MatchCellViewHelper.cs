@@ -16,27 +16,27 @@ public class MatchCellViewHelper {
     /// </summary>
     public static void DetermineSecondaryAction(MatchNode match)
     {
-        PromptPanelManager sPromptPanelController = MonoSingleton<PromptPanelManager>.Instance;
+        PromptPanelManager sPromptPanelManager = MonoSingleton<PromptPanelManager>.Instance;
         // The yes actions read the current match from MatchStateMachine, so it must be set before
         // any prompt appears.
         MonoSingleton<MatchStateMachine>.Instance.Match = match;
 
-        var myNoAction = new UnityAction(sPromptPanelController.ClosePanel);
+        var myNoAction = new UnityAction(sPromptPanelManager.ClosePanel);
         UnityAction resignAction = () =>
         {
             var myYesAction = (UnityAction)ResignMatchAction;
-            sPromptPanelController.BuildPromptModal(string.Format("Forfeit this match?"), null, myYesAction, myNoAction);
+            sPromptPanelManager.BuildPromptModal(string.Format("Forfeit this match?"), null, myYesAction, myNoAction);
         };
         UnityAction rejectAction = () =>
         {
             // Rejecting an invite goes through the same resign call as forfeiting.
             var myYesAction = (UnityAction)ResignMatchAction;
-            sPromptPanelController.BuildPromptModal(string.Format("Reject this match invite?"), null, myYesAction, myNoAction);
+            sPromptPanelManager.BuildPromptModal(string.Format("Reject this match invite?"), null, myYesAction, myNoAction);
         };
         UnityAction deleteAction = () =>
         {
             var myYesAction = (UnityAction)DeleteMatchAction;
-            sPromptPanelController.BuildPromptModal(string.Format("Delete this match from history?"), null, myYesAction, myNoAction);
+            sPromptPanelManager.BuildPromptModal(string.Format("Delete this match from history?"), null, myYesAction, myNoAction);
         };
 
         Dictionary<string, UnityAction> reactions = new Dictionary<string, UnityAction>()

@@ -50,20 +50,20 @@ public class MatchViewController : MonoSingleton<MatchViewController>, IEnhanced
     {
         // The placeholder is never in the list, so with no matching id the Remove call does
         // nothing. When several cells match, the last one is removed.
-        var cellIndex = new MatchData();
+        var cellToRemove = new MatchData();
         foreach (var cell in _data)
         {
             if (cell is MatchData.MatchCellData)
             {
-                var gfid = (cell as MatchData.MatchCellData)._match.id;
-                if (matchId.Equals(gfid))
+                var cellMatchId = (cell as MatchData.MatchCellData)._match.id;
+                if (matchId.Equals(cellMatchId))
                 {
-                    cellIndex = cell;
+                    cellToRemove = cell;
                 }
             }
         }
         
-        _data.Remove(cellIndex);
+        _data.Remove(cellToRemove);
 
         myScroller.ReloadData();
         MonoSingleton<MatchViewerUI>.Instance.SetScrollbarBaseSize();

@@ -219,8 +219,8 @@ public class MatchViewerUI : MonoSingleton<MatchViewerUI>
 		foreach (GFNode.MatchNode match in matches)
 		{
 			string opponentGFName = MatchStateMachine.GetOpponentGFName(match);
-			string opponeneFbId = MatchStateMachine.GetOpponentFBId(match);
-			string imageUrl = GraphAPI.GetSimpleFacebookPictureUrl(opponeneFbId);
+			string opponentFbId = MatchStateMachine.GetOpponentFBId(match);
+			string imageUrl = GraphAPI.GetSimpleFacebookPictureUrl(opponentFbId);
 			
 			_data.Add(new MatchData.MatchCellData()
 			{

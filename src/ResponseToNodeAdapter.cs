@@ -3,7 +3,7 @@ using UnityEngine;
 public class ResponseToNodeAdapter {
 
 	/*
-	 * Converts a GFJSONResponse.GetMatchInfo object to a GFNode.MatchNode object
+	 * Converts a GuessFriendsJsonResponse.FetchAMatchInfo object to a GFNode.MatchNode object
 	 */
 	public static GFNode.MatchNode MatchResponseToGFMatchNode(GuessFriendsJsonResponse.FetchAMatchInfo fetchAMatchInfo) {
 		// Copies field by field. A field added to both MatchNode and FetchAMatchInfo but not here

@@ -382,8 +382,8 @@ public class TilesViewController : MonoSingleton<TilesViewController>
 
     float GetBaseTileSize(float gameAreaWidth)
     {
-        float ss = DetermineXSpacing(gameAreaWidth, xSpacingPercentage, maxColumns);
-        return DetermineWidth(gameAreaWidth, ss, maxColumns);
+        float xSpacing = DetermineXSpacing(gameAreaWidth, xSpacingPercentage, maxColumns);
+        return DetermineWidth(gameAreaWidth, xSpacing, maxColumns);
     }
 
     /// <summary>
