@@ -66,9 +66,7 @@ public class CandidateSelectViewController : MonoSingleton<CandidateSelectViewCo
             return;
         }
         
-        // Integer division happens before the cast, so Floor has nothing left to round: 7 items
-        // give 3, 6 items give 3.
-        var centerIndex = Convert.ToInt32(Math.Floor((float) (_data.Count / 2)));
+        var centerIndex = _data.Count / 2;
 
         myScroller.JumpToDataIndex(
             dataIndex: centerIndex,
@@ -181,7 +179,7 @@ public class CandidateSelectViewController : MonoSingleton<CandidateSelectViewCo
     {
         // Zones use screen pixels, so they match the world-space x of the cells only on a
         // screen-space canvas. With a 1000 px screen and cutoff 0.7, the zones are 150 and 850.
-        float windowSize = (float) Screen.width;
+        float windowSize = Screen.width;
         var centerSize = windowSize/2f;
         var leftOverSpace = windowSize - centerSize;
         var leftMarginalZone = centerSize - _cutoffScale * leftOverSpace;
@@ -282,8 +280,7 @@ public class CandidateSelectViewController : MonoSingleton<CandidateSelectViewCo
         var cellIndex = scroller.GetCellViewIndexAtPosition(centerPos);
         // The modulo maps the cell index back to a data index when the scroller loops and has more
         // cells than data.
-        var identifyIndex = cellIndex % scroller.NumberOfCells;
-        return identifyIndex;
+        return cellIndex % scroller.NumberOfCells;
     }
     #endregion
 

@@ -130,8 +130,6 @@ public class EventViewController : MonoSingleton<EventViewController>, IEnhanced
     {
         RectTransform scrollerRecTransform = myScroller.GetComponent<RectTransform>();
         scrollerRecTransform.offsetMin = new Vector2(0, -height);
-       
-        float overSpill = scrollerRecTransform.rect.yMax;
     }
     
     private float DetermineScrollerTop()

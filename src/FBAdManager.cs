@@ -60,7 +60,7 @@ public class FBAdManager : MonoSingleton<FBAdManager>
 
     private void CreateAd(GameObject adPrefab)
     {
-        currentAd = Instantiate(adPrefab) as GameObject;
+        currentAd = Instantiate(adPrefab);
         // Setting parent this way keeps the world position.
         currentAd.transform.parent = canvas;
     }

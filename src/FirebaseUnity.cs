@@ -70,7 +70,6 @@ public class FirebaseUnity : MonoSingleton<FirebaseUnity> {
     public void OnMessageReceived(object sender, MessageReceivedEventArgs e)
     {
 		MonoSingleton<Logger>.Instance.Log(logClass + "_OnMessageReceived", "Received a new message");
-		FirebaseNotification notification = e.Message.Notification;
 
         long matchId = 0;
         string type = string.Empty, msg = string.Empty;

@@ -221,9 +221,8 @@ public class GameboardViewController : MonoSingleton<GameboardViewController> {
 		};
 
 		string[] promptOptions = { "Ask This Question!", "Cancel", string.Empty };
-		UnityAction confirmEventHandler = onConfirmAction;
 		UnityAction cancelEventHandler = MonoSingleton<PromptPanelManager>.Instance.ClosePanel;
-		MonoSingleton<PromptPanelManager>.Instance.BuildPromptModal(message, promptOptions, confirmEventHandler, cancelEventHandler);
+		MonoSingleton<PromptPanelManager>.Instance.BuildPromptModal(message, promptOptions, onConfirmAction, cancelEventHandler);
 	}
 
 	public void ShowQuestionKeyboard() {

@@ -21,22 +21,19 @@ public class MatchCellViewHelper {
         // any prompt appears.
         MonoSingleton<MatchStateMachine>.Instance.Match = match;
 
-        var myNoAction = new UnityAction(sPromptPanelManager.ClosePanel);
+        UnityAction myNoAction = sPromptPanelManager.ClosePanel;
         UnityAction resignAction = () =>
         {
-            var myYesAction = (UnityAction)ResignMatchAction;
-            sPromptPanelManager.BuildPromptModal(string.Format("Forfeit this match?"), null, myYesAction, myNoAction);
+            sPromptPanelManager.BuildPromptModal(string.Format("Forfeit this match?"), null, ResignMatchAction, myNoAction);
         };
         UnityAction rejectAction = () =>
         {
             // Rejecting an invite goes through the same resign call as forfeiting.
-            var myYesAction = (UnityAction)ResignMatchAction;
-            sPromptPanelManager.BuildPromptModal(string.Format("Reject this match invite?"), null, myYesAction, myNoAction);
+            sPromptPanelManager.BuildPromptModal(string.Format("Reject this match invite?"), null, ResignMatchAction, myNoAction);
         };
         UnityAction deleteAction = () =>
         {
-            var myYesAction = (UnityAction)DeleteMatchAction;
-            sPromptPanelManager.BuildPromptModal(string.Format("Delete this match from history?"), null, myYesAction, myNoAction);
+            sPromptPanelManager.BuildPromptModal(string.Format("Delete this match from history?"), null, DeleteMatchAction, myNoAction);
         };
 
         Dictionary<string, UnityAction> reactions = new Dictionary<string, UnityAction>()

@@ -70,14 +70,14 @@ public class SecretFriendCellView : SecretFriendBaseView
             // is sent.
             creatorData.creatorCandidate = long.Parse(Id);
 
-            GuessFriendsAPI.Instance.SelectACandidateAPICall(match.id, JsonUtility.ToJson(creatorData), new UnityAction<string>(SelectACandidateCallback));
+            GuessFriendsAPI.Instance.SelectACandidateAPICall(match.id, JsonUtility.ToJson(creatorData), SelectACandidateCallback);
         }
         else
         {
             GFNode.ChallengerRequestNode challengerData = new GFNode.ChallengerRequestNode();
             challengerData.challengerCandidate = long.Parse(Id);
 
-            GuessFriendsAPI.Instance.SelectACandidateAPICall(match.id, JsonUtility.ToJson(challengerData), new UnityAction<string>(SelectACandidateCallback));
+            GuessFriendsAPI.Instance.SelectACandidateAPICall(match.id, JsonUtility.ToJson(challengerData), SelectACandidateCallback);
         }
     }
 

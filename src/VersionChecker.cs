@@ -16,7 +16,6 @@ public class VersionChecker {
 	public static void GuessFriendsVersionCheck(Version minVersion, Version latestVersion, UnityAction OnSuccess, UnityAction OnUpgrade, UnityAction OnFailure) {
 		_logClass = "VersionChecker";
 
-		PromptPanelManager promptController = MonoSingleton<PromptPanelManager>.Instance;
 		// Application.version must parse as System.Version, with two to four numeric parts, or
 		// this throws.
 		Version thisBuildVersion = new Version(Application.version);

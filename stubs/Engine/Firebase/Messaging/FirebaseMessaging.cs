@@ -119,23 +119,13 @@ namespace Firebase.Messaging
 
     public sealed class FirebaseMessage
     {
-        internal FirebaseMessage(IDictionary<string, string> data, FirebaseNotification notification)
+        internal FirebaseMessage(IDictionary<string, string> data)
         {
             Data = data;
-            Notification = notification;
         }
 
         /// <summary>The pushed item's keys and values, e.g. match, type, alert.</summary>
         public IDictionary<string, string> Data { get; private set; }
-
-        public FirebaseNotification Notification { get; private set; }
-    }
-
-    public sealed class FirebaseNotification
-    {
-        internal FirebaseNotification()
-        {
-        }
     }
 
     /// <summary>
@@ -214,7 +204,7 @@ namespace Firebase.Messaging
                         : value.Type == JTokenType.Null ? null
                         : value.ToString(Formatting.None);
                 }
-                messages.Add(new FirebaseMessage(data, new FirebaseNotification()));
+                messages.Add(new FirebaseMessage(data));
             }
             return messages;
         }
