@@ -352,7 +352,7 @@ public class RuleTests
 		var data = new Dictionary<string, string>();
 		for (int i = 0; i < pairs.Length; i += 2) data[pairs[i]] = pairs[i + 1];
 		const BindingFlags inside = BindingFlags.NonPublic | BindingFlags.Instance;
-		object message = Activator.CreateInstance(typeof(FirebaseMessage), inside, null, new object[] { data, null }, null);
+		object message = Activator.CreateInstance(typeof(FirebaseMessage), inside, null, new object[] { data }, null);
 		return (MessageReceivedEventArgs)Activator.CreateInstance(typeof(MessageReceivedEventArgs), inside, null, new[] { message }, null);
 	}
 
