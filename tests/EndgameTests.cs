@@ -1,4 +1,4 @@
-// Jobs 12 to 22: the end of a match, pushes, settings, tutorial, top bar, ads, pictures, errors;
+// The end of a match, pushes, settings, tutorial, top bar, ads, pictures, errors;
 // each through the host's scene as a player plays it, the opponent acting through the server.
 using System;
 using System.IO;

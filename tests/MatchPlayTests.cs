@@ -1,4 +1,4 @@
-// Jobs 4 to 11, playing a match through the host's scene, the opponent acting through the server.
+// Playing a match through the host's scene, the opponent acting through the server.
 using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json.Linq;
